@@ -1,0 +1,65 @@
+using System;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+namespace Escolar.Library.MasterPages
+{
+    public class PopUp : System.Web.UI.MasterPage
+    {
+        protected HtmlHead Head1;
+        protected HtmlForm form1;
+        protected ScriptManager ScriptManager1;
+        protected Label lblTituloPagina;
+        protected ContentPlaceHolder ContentFiltros;
+        protected ContentPlaceHolder ContentGrid;
+        protected ContentPlaceHolder ContentToolBar;
+
+        public string Titulo
+        {
+            get { return lblTituloPagina.Text; }
+            set { this.lblTituloPagina.Text = value; }
+        }
+
+        public ScriptManager SCRIPTMANAGER
+        {
+            get { return ScriptManager1; }
+            set { this.ScriptManager1 = value; }
+        }
+
+        public string Pasta_ROOT
+        {
+            get
+            {
+                if (this.Session["PASTA_ROOT"] == null)
+                {
+                    this.Session.Add("PASTA_ROOT", "/");
+                    if (this.Request.ApplicationPath.Length > 1)
+                    {
+                        this.Session.Add("PASTA_ROOT", this.Request.ApplicationPath + "/");
+                    }
+                }
+                return (Convert.ToString(this.Session["PASTA_ROOT"]));
+            }
+            set
+            {
+                this.Session.Add("PASTA_ROOT", "/");
+                if (this.Request.ApplicationPath.Length > 1)
+                {
+                    this.Session.Add("PASTA_ROOT", this.Request.ApplicationPath + "/");
+                }
+            }
+        }
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            //Inseri a class MaskManagement ao Cliente       
+            this.Page.ClientScript.RegisterClientScriptInclude(this.Page.GetType(), "MaskManagement", this.Pasta_ROOT + "Library/Javascripts/MaskManagement.js");
+        }
+    }
+}

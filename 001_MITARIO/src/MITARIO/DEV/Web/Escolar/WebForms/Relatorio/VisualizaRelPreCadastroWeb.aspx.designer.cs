@@ -1,0 +1,11 @@
+namespace Escolar.WebForms.Relatorio
+{
+    public partial class VisualizaRelPreCadastroWeb
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::DevExpress.XtraReports.Web.ASPxWebDocumentViewer DV;
+    }
+}
