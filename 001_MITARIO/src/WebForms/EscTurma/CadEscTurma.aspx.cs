@@ -3,7 +3,7 @@
 using Configuracoes.Classes.EscLocalSerie;
 using Configuracoes.Classes.EscTemplateHor;
 using Configuracoes.Classes.EscTurma;
-using ControleAcesso.Classes.DominioCA;
+using static ControleAcesso.Classes.DominioCA;
 using DevExpress.Web;
 using Escolar.Classes;
 using Escolar.Library.MasterPages;

@@ -9,8 +9,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using ControleAcesso.Classes.DominioCA;
-using ControleAcesso.Classes.Parametro;
+using static ControleAcesso.Classes.DominioCA;
+using Configuracoes.Classes.Parametro;
 using ControleAcesso.Classes.Usuario;
 using DevExpress.Web;
 

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data.OracleClient;
 using Utils.Classes;
+using static Utils.Classes.READ;
 using System.Text;
 using System.Web.UI.WebControls;
 using Configuracoes.Classes.Municipio;

@@ -13,11 +13,11 @@ using DevExpress.Web;
 
 using Configuracoes.Classes;
 using Configuracoes.Classes.EscTurma;
-using Configuracoes.Classes.Utils;
 using Escolar.Classes;
 using Utils.Classes;
 using Utils.Controls;
 using SessionsRep = Escolar.Classes.SessionsRep;
+using Sessoes = Escolar.Classes.Sessoes;
 
 
 

@@ -14,12 +14,12 @@ using DevExpress.Web;
 using Configuracoes.Classes;
 using Configuracoes.Classes.EscTurma;
 using Configuracoes.Classes.EscLocalSerie;
-using Configuracoes.Classes.Utils;
 using Escolar.Classes;
 using Escolar.Classes.EscAluno;
 using Utils.Classes;
 using Utils.Controls;
 using SessionsRep = Escolar.Classes.SessionsRep;
+using Sessoes = Escolar.Classes.Sessoes;
 
 namespace Escolar.WebForms.EscTurma
 {

@@ -60,11 +60,11 @@ namespace Escolar.WebForms.Auditoria
 		{
 			if (Request.QueryString["Titulo"] != null)
 			{
-				((PopUp)Master).Titulo = Request.QueryString["Titulo"];
+				((Library.MasterPages.PopUp)Master).Titulo = Request.QueryString["Titulo"];
 			}
 			else
 			{
-				((PopUp)Master).Titulo = string.Empty;
+				((Library.MasterPages.PopUp)Master).Titulo = string.Empty;
 			}
 
 			if (!IsPostBack)

@@ -1,4 +1,4 @@
-using ControleAcesso.Classes.DominioCA;
+using static ControleAcesso.Classes.DominioCA;
 using System;
 using System.Collections;
 using System.Data;

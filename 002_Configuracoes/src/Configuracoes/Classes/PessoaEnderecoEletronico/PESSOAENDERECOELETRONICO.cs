@@ -5,7 +5,7 @@ using System.Configuration;
 using System.Web;
 using System.Data.OracleClient;
 using Utils.Classes;
-using Utils.Classes.READ;
+using static Utils.Classes.READ;
 
 namespace Configuracoes.Classes.PessoaEnderecoEletronico
 {
@@ -90,7 +90,7 @@ namespace Configuracoes.Classes.PessoaEnderecoEletronico
 
                 if (dtPessoasEnderecosEletronicos != null && dtPessoasEnderecosEletronicos.Rows.Count > 0)
                 {
-                    foreach (var row in dtPessoasEnderecosEletronicos)
+                    foreach (DsPESSOAENDERECOELETRONICO.PESSOAENDERECOELETRONICO_CONSULTARow row in dtPessoasEnderecosEletronicos)
                     {
                         retorno += row.DESCRICAO + ",";
                     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Web.UI;
-using ControleAcesso.Classes.DominioCA;
+using static ControleAcesso.Classes.DominioCA;
 using Utils.Classes;
 using Configuracoes.Classes.EscNivel;
 using DevExpress.Web;

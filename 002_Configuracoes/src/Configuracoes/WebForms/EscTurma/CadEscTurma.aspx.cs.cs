@@ -1,4 +1,4 @@
-using ControleAcesso.Classes.DominioCA;
+using static ControleAcesso.Classes.DominioCA;
 using Lib;
 using System;
 using System.Collections;

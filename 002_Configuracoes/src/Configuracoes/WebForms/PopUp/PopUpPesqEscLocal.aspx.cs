@@ -97,6 +97,7 @@ namespace Configuracoes.WebForms.PopUp
                 function Retorno() { var retorno = {
                     value: '" + HttpUtility.JavaScriptStringEncode(this.grdConsulta.GetDataRow(this.grdConsulta.FocusedRowIndex)["IDLOCAL"].ToString()) + @"',
                     idintegracao: '" + HttpUtility.JavaScriptStringEncode(this.grdConsulta.GetDataRow(this.grdConsulta.FocusedRowIndex)["IDINTEGRACAO"].ToString()) + @"',
+                    anoletivo: '" + HttpUtility.JavaScriptStringEncode(this.grdConsulta.GetDataRow(this.grdConsulta.FocusedRowIndex)["ANOLETIVOVIGENTE"].ToString()) + @"',
                     text: '" + HttpUtility.JavaScriptStringEncode(this.grdConsulta.GetDataRow(this.grdConsulta.FocusedRowIndex)["NOMEPESSOA"].ToString()) + @"'}; 
                 window.parent.popUp.Hide();
                 eval('window.parent." + this.funcaoRetorno + "(this, retorno);');\r\n                }; \r\n                Retorno();";

@@ -115,7 +115,7 @@ namespace Configuracoes.WebForms.PopUp
         {
             try
             {
-                ControleAcesso.Classes.Parametro.PARAMETRO prmt = new ControleAcesso.Classes.Parametro.PARAMETRO();
+                Configuracoes.Classes.Parametro.PARAMETRO prmt = new Configuracoes.Classes.Parametro.PARAMETRO();
                 string mensagemAnexoPath = prmt.GetValorParametro("3", null, null, "VTMANAGER", "CAMINHOMENSAGEMANEXO", null);
                 System.IO.DirectoryInfo anexo = new System.IO.DirectoryInfo(mensagemAnexoPath + @"\" + this.idMensagem.ToString().PadLeft(8, '0'));
                 if (anexo.Exists)

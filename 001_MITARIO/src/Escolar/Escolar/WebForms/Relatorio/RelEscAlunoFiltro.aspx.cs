@@ -7,6 +7,8 @@ using Utils.Classes;
 using Escolar.Library.MasterPages;
 using Escolar.Classes;
 using Configuracoes.Classes;
+using Sessoes = Escolar.Classes.Sessoes;
+using SessionsRep = Escolar.Classes.SessionsRep;
 using Configuracoes.Classes.EscLocalSerie;
 using Configuracoes.Classes.EscTurma;
 using DevExpress.XtraReports.UI;

@@ -12,7 +12,7 @@ using Escolar.Library.MasterPages;
 using Escolar.Classes;
 using Configuracoes.Classes.EscLocal;
 using Configuracoes.Classes.Parametro;
-using Configuracoes.Classes.Dominio;
+using static Configuracoes.Classes.Dominio;
 using Configuracoes.Classes.PessoaEndereco;
 using Configuracoes.Classes.PessoaTelefone;
 using Configuracoes.Classes.PessoaEnderecoEletronico;

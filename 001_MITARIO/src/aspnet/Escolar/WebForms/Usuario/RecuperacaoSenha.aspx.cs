@@ -6,7 +6,7 @@ using System.Text;
 using System.Web.Security;
 using System.Web.UI;
 using ControleAcesso.Classes.Empresa;
-using ControleAcesso.Classes.Parametro;
+using Configuracoes.Classes.Parametro;
 using ControleAcesso.Classes.Usuario;
 using Escolar.Library.MasterPages;
 using Utils.Classes;
@@ -18,7 +18,7 @@ namespace Escolar.WebForms.Senha
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            ((PopUp)this.Master).Titulo = "Esqueceu sua Senha ? Enviaremos uma nova senha para seu email.";
+            ((Library.MasterPages.PopUp)this.Master).Titulo = "Esqueceu sua Senha ? Enviaremos uma nova senha para seu email.";
             txtLogin.Focus();
         }
 

@@ -4,7 +4,7 @@ using System.Configuration;
 using System.Data;
 using Configuracoes.Classes.Mensagem;
 using static Configuracoes.Classes.Mensagem.DsMENSAGEM;
-using ControleAcesso.Classes.DominioCA;
+using static ControleAcesso.Classes.DominioCA;
 using Configuracoes.Library.MasterPages;
 using DevExpress.Web;
 using Lib;

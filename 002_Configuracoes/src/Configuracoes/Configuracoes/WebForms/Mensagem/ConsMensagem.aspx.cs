@@ -5,7 +5,7 @@ using Configuracoes.Classes;
 using Configuracoes.Classes.Mensagem;
 using static Configuracoes.Classes.Mensagem.DsMENSAGEM;
 using Configuracoes.Classes.Mensagem.DsMENSAGEMTableAdapters;
-using ControleAcesso.Classes.DominioCA;
+using static ControleAcesso.Classes.DominioCA;
 using ControleAcesso.Classes.DsTabelas;
 using ControleAcesso.Classes.Modulo;
 using Configuracoes.Library.MasterPages;

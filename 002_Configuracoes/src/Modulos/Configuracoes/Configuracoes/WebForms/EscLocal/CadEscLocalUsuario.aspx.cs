@@ -1,5 +1,5 @@
 using Configuracoes.Classes.EscLocalUsuario;
-using ControleAcesso.Classes.DominioCA;
+using static ControleAcesso.Classes.DominioCA;
 using ControleAcesso.Classes.Auditoria;
 using Lib;
 using System;

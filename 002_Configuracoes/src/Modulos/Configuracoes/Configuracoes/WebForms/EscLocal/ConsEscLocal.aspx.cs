@@ -8,7 +8,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Utils.Classes;
 using static Configuracoes.Classes.EscLocal.DsESCLOCAL;
-using ControleAcesso.Classes.DominioCA;
+using static ControleAcesso.Classes.DominioCA;
 
 namespace Configuracoes.WebForms.EscLocal
 {

@@ -1,0 +1,1 @@
+<%@ Application Inherits="Escolar.Global" Language="C#" %>
