@@ -5,6 +5,7 @@ set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 export RUN_DIR=${RUN_DIR:-$ROOT/run}
 PORT=${PORT:-8080}
+SMTP_PORT=${SMTP_PORT:-587}
 FCGI_PORT=${FCGI_PORT:-9000}
 [ "$1" = "--no-build" ] || dotnet build "$ROOT/Escolar.sln" -nologo -v q
 "$ROOT/scripts/stop.sh" >/dev/null 2>&1 || true
@@ -12,7 +13,7 @@ mkdir -p "$RUN_DIR/mail" "$RUN_DIR/nginx"
 "$ROOT/scripts/db.sh" start
 "$ROOT/scripts/db.sh" load
 # SMTP stand-in: Debian's aiosmtpd writes every message into the Maildir run/mail.
-/usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:587 -c aiosmtpd.handlers.Mailbox "$RUN_DIR/mail" > "$RUN_DIR/smtp.log" 2>&1 &
+/usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:$SMTP_PORT -c aiosmtpd.handlers.Mailbox "$RUN_DIR/mail" > "$RUN_DIR/smtp.log" 2>&1 &
 echo $! > "$RUN_DIR/smtp.pid"
 MONO_ENV_OPTIONS= fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN_DIR/fastcgi.log" 2>&1 &
 echo $! > "$RUN_DIR/fastcgi.pid"

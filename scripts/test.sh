@@ -5,7 +5,7 @@ ROOT=$(cd "$(dirname "$0")/.." && pwd)
 dotnet build "$ROOT/Escolar.sln" -nologo -v q
 "$ROOT/scripts/start.sh" --no-build
 set +e
-dotnet test "$ROOT/tests/Escolar.Tests.csproj" --no-build -nologo
+ESCOLAR_URL=${ESCOLAR_URL:-http://127.0.0.1:${PORT:-8080}} dotnet test "$ROOT/tests/Escolar.Tests.csproj" --no-build -nologo
 rc=$?
 "$ROOT/scripts/stop.sh" >/dev/null 2>&1
 exit $rc

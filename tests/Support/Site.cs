@@ -34,7 +34,7 @@ namespace Escolar.Tests
     /// <summary>Drives the running site as a browser does: cookies, redirects, form fields and postbacks.</summary>
     public class Site
     {
-        public const string Raiz = "http://127.0.0.1:8080";
+        public static readonly string Raiz = Environment.GetEnvironmentVariable("ESCOLAR_URL") ?? "http://127.0.0.1:8080";
         readonly HttpClient http;
         public Site() { http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true }); }
 
@@ -99,7 +99,7 @@ namespace Escolar.Tests
     /// <summary>Reads the program's database directly.</summary>
     public static class Banco
     {
-        public const string Conexao = "Server=127.0.0.1;Port=13306;Database=escolar;User ID=escolar;Password=escolar;AllowUserVariables=True;SslMode=None;CharacterSet=utf8mb4";
+        public static readonly string Conexao = System.Configuration.ConfigurationManager.ConnectionStrings["ConnectionStringOracleProvider"].ConnectionString;
         public static DataTable Consultar(string sql)
         {
             using (var c = new OracleConnection(Conexao))
