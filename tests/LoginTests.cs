@@ -15,7 +15,8 @@ namespace Escolar.Tests
             Assert.Contains("Instituição de Ensino: ESCOLA MUNICIPAL MONTEIRO LOBATO", p.Texto);
             Assert.Contains("Ano Letivo: " + System.DateTime.Now.Year, p.Texto);
             Assert.Contains("Usuário Logado: ", p.Texto);
-            Assert.Contains("/WebForms/Pais/ConsPais.aspx", p.Html);
+            // The menu is the tree of the user's rows: the countries page sits under its folder.
+            Assert.Matches("Cadastros</[^>]+>\\s*<ul[^>]*>[\\s\\S]*?href=\"/WebForms/Pais/ConsPais.aspx\"", p.Html);
             Assert.Contains("Sair", p.Texto);
         }
 
