@@ -1,0 +1,23 @@
+<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Library/MasterPages/Cadastro.Master" Inherits="Configuracoes.WebForms.Municipio.CadMunicipio" %>
+<asp:Content ContentPlaceHolderID="ContentCampos" runat="server">
+  <asp:Label ID="Label6" runat="server" Text="Código:" /> <utils:TextBoxUtils ID="txtCodigo" runat="server" Campo="IDMUNICIPIO" Enabled="false" />
+  <asp:Label ID="Label8" runat="server" Text="País:" /> <utils:DropDownListUtils ID="ddlPais" runat="server" Campo="IDPAIS" Required="true" Descricao="País" />
+  <ajax:ListSearchExtender ID="ListSearchExtender2" runat="server" TargetControlID="ddlPais" />
+  <asp:Label ID="Label7" runat="server" Text="UF:" /> <utils:DropDownListUtils ID="ddlUF" runat="server" Campo="UF" Descricao="UF" />
+  <ajax:ListSearchExtender ID="ListSearchExtender1" runat="server" TargetControlID="ddlUF" />
+  <asp:Label ID="Label2" runat="server" Text="Nome:" /> <utils:TextBoxUtils ID="txtNome" runat="server" Campo="NOME" Required="true" Descricao="Nome" MaxLength="100" />
+  <asp:Label ID="Label9" runat="server" Text="CEP:" /> <utils:TextBoxUtils ID="txtNome0" runat="server" Campo="CEP" Descricao="CEP" Formato="CEP" MaxLength="9" />
+  <asp:Label ID="Label1" runat="server" Text="Situação:" />
+  <utils:RadioButtonListUtils ID="rbSituacao" runat="server" Campo="SITUACAO" Required="true" Descricao="Situação" RepeatDirection="Horizontal" RepeatLayout="Flow">
+    <asp:ListItem Value="1" Text="Ativo" Selected="True" /><asp:ListItem Value="0" Text="Inativo" />
+  </utils:RadioButtonListUtils>
+  <dx:ASPxPopupControl ID="popUp" runat="server" ClientInstanceName="popUp" ClientIDMode="Static" Modal="true">
+    <ContentCollection><dx:PopupControlContentControl ID="PopupControlContentControl1" runat="server" /></ContentCollection>
+  </dx:ASPxPopupControl>
+</asp:Content>
+<asp:Content ContentPlaceHolderID="ContentToolBar" runat="server">
+  <dx:ASPxButton ID="btnSalvarNovo" runat="server" Text="Salvar e Novo" OnClick="btnSalvarNovo_Click" />
+  <dx:ASPxButton ID="btnSalvarFechar" runat="server" Text="Salvar e Fechar" OnClick="btnSalvarFechar_Click" />
+  <dx:ASPxButton ID="btnHistorico" runat="server" Text="Histórico" OnClick="btnHistorico_Click" />
+  <dx:ASPxButton ID="btnFechar" runat="server" Text="Fechar" OnClick="btnFechar_Click" />
+</asp:Content>
