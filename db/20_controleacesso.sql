@@ -83,6 +83,9 @@ INSERT INTO MENU VALUES (202, 3, 2, 'Grupos de Mensagens', '/WebForms/MensagemGr
 INSERT INTO MENU VALUES (301, 3, 3, 'Alunos Ativos/Inativos', '/WebForms/Relatorio/RelEscAlunoFiltro.aspx', 1, 1);
 INSERT INTO MENU VALUES (302, 3, 3, 'Alunos Ausentes', '/WebForms/Relatorio/RelEscAlunoAusenteFiltro.aspx', 2, 1);
 INSERT INTO MENU VALUES (303, 3, 3, 'Pré-Pago', '/WebForms/Relatorio/RelEscPrePagoFiltro.aspx', 3, 1);
+-- The pre-cadastro form of the protocol last shown in Pré-Cadastro de Aluno (ConfirmEscPreCadastro fills the session)
+INSERT INTO MENU VALUES (304, 3, 3, 'Ficha de Pré-Cadastro', '/WebForms/Relatorio/VisualizaRelPreCadastroWeb.aspx', 4, 1);
+INSERT INTO MENU VALUES (305, 3, 3, 'Ficha de Pré-Cadastro (HTML)', '/WebForms/Relatorio/VisualizaRelPreCadastro.aspx', 5, 1);
 INSERT INTO MENU VALUES (401, 3, 4, 'Processar Arquivo', '/WebForms/EscAuditoriaSelrinor/ManAuditoriaSelrinor.aspx', 1, 1);
 INSERT INTO MENU VALUES (402, 3, 4, 'Consultar Arquivos', '/WebForms/EscAuditoriaSelrinor/ConsAuditoriaSelrinor.aspx', 2, 1);
 INSERT INTO MENU VALUES (501, 3, 5, 'Solicitação de Vale Transporte', '/formularios/SolicitacaoValeTransporte.aspx', 1, 1);

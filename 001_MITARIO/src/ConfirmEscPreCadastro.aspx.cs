@@ -203,6 +203,7 @@ namespace Escolar.WebForms.EscPreCadastro
                 ESCPRECADASTRO objBLL = new ESCPRECADASTRO();
 
                 dadosPreCadastro = objBLL.GetEscPreCadastro(idPreCadastro.ToString(), null, null, null);
+                Session["RELESCPRECADASTRO_DADOS"] = objBLL.GetEscPreCadastroRel(idPreCadastro.ToString(), null, null, null);
 
                 if (dadosPreCadastro != null && dadosPreCadastro.Rows.Count > 0)
                 {

@@ -35,9 +35,8 @@ namespace Configuracoes.Classes
             switch (dominio)
             {
                 case Dominios.DomUF:
+                case Dominios.EscUF:                        // ConfirmEscPreCadastro checks the optional UFs against it: blank is valid
                     return Siglas(true);
-                case Dominios.EscUF:
-                    return Siglas(false);
                 case Dominios.DomTipoEndereco:
                     return Lista(false, "RESIDENCIAL", "COMERCIAL", "CORRESPONDÊNCIA");
                 case Dominios.DomTipoEnderecoEletronico:    // as PESSOAENDERECOELETRONICO's SQL names them

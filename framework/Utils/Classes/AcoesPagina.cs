@@ -8,9 +8,9 @@ namespace Utils.Classes
         // back to the list: restore the filters and query again
         Consultar = 1, Inicio = 1, Voltar = 1, Pesquisar = 1,
         // insert
-        Incluir = 2, INCLUIR = 2, Inserir = 2, apIncluir = 2, Salvar = 2, Gravar = 2,
-        // update (ConsultaOUTROS: the recipient confirms reading a message)
-        Alterar = 3, Editar = 3, Update = 3, ConsultaOUTROS = 3,
+        Incluir = 2, INCLUIR = 2, Inserir = 2, apIncluir = 2, Salvar = 2,
+        // update (ConsultaOUTROS: the recipient confirms reading a message; Gravar: ConfirmPreCadastro saves the pre-cadastro it read)
+        Alterar = 3, Editar = 3, Update = 3, ConsultaOUTROS = 3, Gravar = 3,
         // delete
         Excluir = 4, EXCLUIR = 4, Delete = 4, Apagar = 4,
         // view / open

@@ -226,6 +226,9 @@ namespace Utils.Classes
         private static void Auditar(string tabela, string operacao, DataColumn[] chave, Dictionary<string, object> valores,
             List<string> colunas, DbConnection conexao, DbTransaction transacao)
         {
+            // (other databases written through Gravar, e.g. PRODATA, hold no AUDITORIA table)
+            using (DbCommand ctx = Comando(conexao, transacao, "SELECT @AUD_IDFUNCIONALIDADE FROM DUAL", new List<object>()))
+                if (ctx.ExecuteScalar() == DBNull.Value) return;
             List<object> parametros = new List<object> { tabela, operacao };
             for (int i = 0; i < 6; i++)
                 parametros.Add(i < chave.Length ? Corta(Convert.ToString(valores[chave[i].ColumnName]), 100) : null);

@@ -320,7 +320,7 @@ namespace Configuracoes.WebForms.Cartao
 
                                     MUNICIPIO classMunicipio = new MUNICIPIO();
                                     DsMUNICIPIO.MUNICIPIODataTable dadosMunicipio = new DsMUNICIPIO.MUNICIPIODataTable();
-                                    dadosMunicipio = classMunicipio.GetMunicipio(row.IDMUNICIPIO.ToString());
+                                    dadosMunicipio = classMunicipio.GetMunicipio(row.IDMUNICIPIO.ToString(), null, null, null, null, null);
 
                                     novoCodUsuario = PRECADASTRO.AtivarPreCadastro(row.NOME, row.DATANASCIMENTO, row.SEXO, row.NOMEMAE, row.IsNOMEPAINull() ? null : row.NOMEPAI,
                                                                                           row.IsRGNUMERONull() ? null : row.RGNUMERO, row.IsRGUFNull() ? null : row.RGUF,
