@@ -159,7 +159,7 @@ namespace Escolar.Classes.Relatorio
                     from.AppendLine("INNER JOIN ESCLOCAL EL ON EAC.IDLOCAL = EL.IDLOCAL ");
                     from.AppendLine("INNER JOIN PESSOA PL ON EL.IDPESSOA = PL.IDPESSOA ");
 
-                    Utils.Classes.READ.Pesquisar(dt, from.ToString(), pv, sb.ToString(), "PL.NOMEPESSOA, P.NOMEPESSOA", null,
+                    Utils.Classes.READ.Pesquisar(dt, from.ToString(), pv, sb.ToString(), "PL.NOMEPESSOA, P.NOMEPESSOA", string.IsNullOrEmpty(anoLetivo) ? null : "NOT EXISTS (SELECT 1 FROM ESCMATRICULA EM WHERE EM.IDALUNO = EA.IDALUNO AND EM.ANOLETIVO = " + System.Convert.ToInt32(anoLetivo) + ")",
                                                  System.Configuration.ConfigurationManager.ConnectionStrings["ConnectionStringOracleProvider"].ConnectionString);
                     return dt;
                 }
