@@ -119,6 +119,16 @@ namespace System.Data.OracleClient
         public OracleDataAdapter(string selectCommandText, OracleConnection connection) : this(new OracleCommand(selectCommandText, connection)) { }
     }
 
+    // Provider factory, registered in web.config as "OracleClient.Stub" for SqlDataSource (ProviderName="OracleClient.Stub").
+    public sealed class OracleClientFactory : DbProviderFactory
+    {
+        public static readonly OracleClientFactory Instance = new OracleClientFactory();
+        public override DbConnection CreateConnection() { return new OracleConnection(); }
+        public override DbCommand CreateCommand() { return new OracleCommand(); }
+        public override DbParameter CreateParameter() { return new MySqlParameter(); }
+        public override DbDataAdapter CreateDataAdapter() { return new OracleDataAdapter(); }
+    }
+
     // Rewrites what MariaDB's Oracle mode refuses: bind variables :name -> @name, one-argument TO_CHAR(x) -> CAST(x AS CHAR).
     internal static class OracleSql
     {

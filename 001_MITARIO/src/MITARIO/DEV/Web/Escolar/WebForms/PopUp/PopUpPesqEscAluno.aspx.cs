@@ -4,6 +4,7 @@ using DevExpress.Web;
 using System;
 using System.Text.RegularExpressions;
 using System.Web;
+using System.Web.UI;
 using Utils.Classes;
 
 namespace Escolar.WebForms.PopUp
