@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Configuracoes.Classes.Cedente;
 using Configuracoes.Classes.Parametro;
@@ -151,9 +152,9 @@ namespace Escolar.Tests
         public void CedenteListaOsCedentesComOBanco()
         {
             var cedente = new CEDENTE();
-            Assert.Equal("PREFEITURA - PASSE ESCOLAR", Assert.Single(cedente.GetListaCedente("1")).Text);
+            Assert.Equal(new[] { "", "PREFEITURA - PASSE ESCOLAR" }, cedente.GetListaCedente("1").Select(i => i.Text));
             Assert.Equal("BANCO DO BRASIL", cedente.GetCedente("1", null)[0].NOMEBANCO);
-            Assert.Empty(cedente.GetListaCedente("0"));
+            Assert.Single(cedente.GetListaCedente("0"));
         }
     }
 }

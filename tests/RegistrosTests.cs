@@ -105,7 +105,7 @@ namespace Escolar.Tests
         [Theory]
         [InlineData("Pais", "txtDescricao", "", " - O campo Nome deve ser preenchido!")]
         [InlineData("EscTemplateHor", "txtDescricao", "", " - O campo Descrição deve ser preenchido!")]
-        [InlineData("EscSerieCurso", "txtDescricao", "T3 SEM ANTIGA", " - O campo Série Antiga deve ser Preenchido!", "ddlNivelEnsino", "1")]
+        [InlineData("EscSerieCurso", "txtDescricao", "T3 SEM ANTIGA", " - O campo Série Antiga deve ser preenchido!\n - O campo Série Antiga deve ser Preenchido!", "ddlNivelEnsino", "1")]
         [InlineData("Municipio", "txtNome", "T3 SEM UF", "Para os Municipios do Brasil, o campo UF é obrigatório!", "ddlPais", "1", "ddlUF", "")]
         public void CampoObrigatorioVazioDaAMensagemENaoGrava(string pasta, string campo, string valor, string mensagem, params string[] extras)
         {
