@@ -18,7 +18,7 @@ INSERT INTO PESSOAENDERECO VALUES (1, 1, 1, 'SC', 1, 'RUA DAS FLORES', '100', 'C
 INSERT INTO PESSOATELEFONE VALUES (1, 1, '4832221000', 2, 1, 1), (1, 2, '48999990001', 1, NULL, 1), (2, 1, '4832462000', 2, 1, 1);
 INSERT INTO PESSOAENDERECOELETRONICO VALUES (1, 1, 'monteirolobato@escola.test', 2, 1, 1),
   (2, 1, 'ceciliameireles@escola.test', 2, 1, 1), (2, 2, 'secretaria.cecilia@escola.test', 2, 0, 1);
-INSERT INTO ESCLOCALUSUARIO VALUES (1, 2, 1), (1, 4, 1), (1, 5, 1), (1, 9, 1), (2, 8, 1);
+INSERT INTO ESCLOCALUSUARIO VALUES (1, 2, 1), (1, 4, 1), (1, 5, 1), (1, 9, 1), (2, 8, 1), (1, 71, 1), (1, 72, 1), (1, 73, 1), (1, 74, 1);
 
 -- Niveis, modalidades, series/cursos, series das escolas (IDTURNO 1 MATUTINO, 2 VESPERTINO, 3 NOTURNO, 4 INTEGRAL)
 INSERT INTO ESCNIVEL VALUES (1, 'ENSINO FUNDAMENTAL', 1), (2, 'ENSINO MÉDIO', 1), (3, 'ENSINO SUPERIOR', 1);

@@ -9,7 +9,7 @@ SMTP_PORT=${SMTP_PORT:-587}
 FCGI_PORT=${FCGI_PORT:-9000}
 [ "$1" = "--no-build" ] || dotnet build "$ROOT/Escolar.sln" -nologo -v q
 "$ROOT/scripts/stop.sh" >/dev/null 2>&1 || true
-mkdir -p "$RUN_DIR/mail" "$RUN_DIR/nginx"
+mkdir -p "$RUN_DIR/mail/tmp" "$RUN_DIR/mail/new" "$RUN_DIR/mail/cur" "$RUN_DIR/nginx"
 "$ROOT/scripts/db.sh" start
 "$ROOT/scripts/db.sh" load
 # SMTP stand-in: Debian's aiosmtpd writes every message into the Maildir run/mail.

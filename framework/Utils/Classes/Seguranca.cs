@@ -19,7 +19,8 @@ namespace Utils.Classes
             pagina.Response.Cookies.Add(cookie);
         }
 
-        // True when the request holds a valid, unexpired ticket and the session still has the logged user.
+        // True when the request holds a valid, unexpired ticket and the session still has the logged user. The ticket's
+        // AlteraSenha (re-issued as N by ManutencaoSenha once the password is changed) is put back in the session.
         public static bool ObterCookieAutenticacao(Page pagina)
         {
             HttpCookie cookie = pagina.Request.Cookies[FormsAuthentication.FormsCookieName];
@@ -27,7 +28,10 @@ namespace Utils.Classes
             FormsAuthenticationTicket ticket;
             try { ticket = FormsAuthentication.Decrypt(cookie.Value); }
             catch (Exception) { return false; }
-            return ticket != null && !ticket.Expired && pagina.Session["IdUsuario_Logado"] != null;
+            if (ticket == null || ticket.Expired || pagina.Session["IdUsuario_Logado"] == null) return false;
+            string alteraSenha = HttpUtility.ParseQueryString(ticket.UserData ?? string.Empty)["AlteraSenha"];
+            if (alteraSenha != null) pagina.Session["AlteraSenha_Login"] = alteraSenha;
+            return true;
         }
 
         // Sets the ConsultaBase page's rights from the menu rows whose URL is this page (INCLUIR/ALTERAR/EXCLUIR/VISUALIZAR = 1).
