@@ -17,7 +17,7 @@ namespace Escolar.Tests
         /// <summary>Texts of the alert() calls the page makes.</summary>
         public List<string> Alertas => Regex.Matches(Html, @"alert\('((?:[^'\\]|\\.)*)'\)").Cast<Match>().Select(m => Regex.Unescape(m.Groups[1].Value)).ToList();
         /// <summary>The URL the page's popup loads, if it opened one.</summary>
-        public string Popup => WebUtility.HtmlDecode(Regex.Match(Html, "id=\"popUp\" data-url=\"([^\"]*)\"").Groups[1].Value);
+        public string Popup => WebUtility.HtmlDecode(Regex.Match(Html, "id=\"(?:\\w+_)?popUp\" data-url=\"([^\"]*)\"").Groups[1].Value);
         /// <summary>The form name of the field (or control) whose name or id ends with the suffix.</summary>
         public string Id(string sufixo)
         {
@@ -58,6 +58,25 @@ namespace Escolar.Tests
             }
             string acao = WebUtility.HtmlDecode(Regex.Match(p.Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             var r = http.PostAsync(new Uri(p.Url, acao), new FormUrlEncodedContent(dados)).Result;
+            return new Pagina { Url = r.RequestMessage.RequestUri, Html = r.Content.ReadAsStringAsync().Result };
+        }
+
+        /// <summary>Posts the page's form as multipart with a file in the file field (suffix), as a browser's upload does
+        /// (an empty name and content: no file chosen), clicking the button (name suffix).</summary>
+        public Pagina Enviar(Pagina p, string botao, string campoArquivo, string nomeArquivo, byte[] conteudo)
+        {
+            var dados = Campos(p.Html);
+            string arquivo = p.Id(campoArquivo);
+            dados.Remove(arquivo);
+            dados[p.Id(botao)] = "x";
+            var form = new MultipartFormDataContent();
+            foreach (var d in dados) form.Add(new StringContent(d.Value), "\"" + d.Key + "\"");
+            var parte = new ByteArrayContent(conteudo);
+            parte.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data") { Name = "\"" + arquivo + "\"", FileName = "\"" + nomeArquivo + "\"" };
+            parte.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("text/plain");
+            form.Add(parte);
+            string acao = WebUtility.HtmlDecode(Regex.Match(p.Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+            var r = http.PostAsync(new Uri(p.Url, acao), form).Result;
             return new Pagina { Url = r.RequestMessage.RequestUri, Html = r.Content.ReadAsStringAsync().Result };
         }
 
