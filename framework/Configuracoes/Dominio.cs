@@ -50,8 +50,8 @@ namespace Configuracoes.Classes
                     return Lista(true, "BACHARELADO", "LICENCIATURA", "TECNOLOGO");
                 case Dominios.DomTurnoEscolar:              // as the database's GETTURNOESCOLAR names them
                     return Lista(true, "MATUTINO", "VESPERTINO", "NOTURNO", "INTEGRAL");
-                default:
-                    return Lista(false, "FEDERAL", "ESTADUAL", "MUNICIPAL", "PRIVADA");
+                default:                                    // as ESCLOCAL's SQL names them (DESCRICAOESFERA)
+                    return Lista(false, "MUNICIPAL", "ESTADUAL", "FEDERAL", "PARTICULAR");
             }
         }
 

@@ -17,7 +17,7 @@ namespace Escolar.Tests
         /// <summary>Texts of the alert() calls the page makes.</summary>
         public List<string> Alertas => Regex.Matches(Html, @"alert\('((?:[^'\\]|\\.)*)'\)").Cast<Match>().Select(m => Regex.Unescape(m.Groups[1].Value)).ToList();
         /// <summary>The URL the page's popup loads, if it opened one.</summary>
-        public string Popup => WebUtility.HtmlDecode(Regex.Match(Html, "id=\"popUp\" data-url=\"([^\"]*)\"").Groups[1].Value);
+        public string Popup => WebUtility.HtmlDecode(Regex.Match(Html, "id=\"(?:\\w+_)?popUp\" data-url=\"([^\"]*)\"").Groups[1].Value);
         /// <summary>The form name of the field (or control) whose name or id ends with the suffix.</summary>
         public string Id(string sufixo)
         {

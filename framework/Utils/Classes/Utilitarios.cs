@@ -252,9 +252,10 @@ namespace Utils.Classes
             return Convert.ChangeType(valor, tipo, CultureInfo.CurrentCulture);
         }
 
+        // The rows as items after a blank one (no choice made: the lists' filters and required checks read it as empty).
         public static ListItem[] MontaListaDropDown(DataTable tabela, string campoValor, string campoTexto)
         {
-            List<ListItem> itens = new List<ListItem>();
+            List<ListItem> itens = new List<ListItem> { new ListItem(string.Empty, string.Empty) };
             foreach (DataRow r in tabela.Rows)
                 if (r.RowState != DataRowState.Deleted)
                     itens.Add(new ListItem(Convert.ToString(r[campoTexto]), Convert.ToString(r[campoValor])));

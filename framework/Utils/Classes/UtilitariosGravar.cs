@@ -42,12 +42,44 @@ namespace Utils.Classes
                     ? linha[c, DataRowVersion.Original] : (valores.ContainsKey(c.ColumnName) ? valores[c.ColumnName] : DBNull.Value);
 
             DataColumn[] chave;
-            string retorno = Executar(tabela, valores, originais, acao, conexao, transacao, true, out chave);
-            DataColumn ultima = chave[chave.Length - 1];
+            string[] juntas;
+            string retorno = TabelasJuntas.TryGetValue(tabela.TableName, out juntas)
+                ? GravarJuntas(tabela, juntas, valores, originais, acao, conexao, transacao, out chave)
+                : Executar(tabela, valores, originais, acao, conexao, transacao, true, out chave);
             object novo;
-            if (!excluida && !ultima.ReadOnly && valores.TryGetValue(ultima.ColumnName, out novo) && !Igual(linha[ultima], novo))
-                linha[ultima] = novo;
+            foreach (DataColumn c in chave)
+                if (!excluida && !c.ReadOnly && valores.TryGetValue(c.ColumnName, out novo) && !Igual(linha[c], novo))
+                    linha[c] = novo;
             return retorno;
+        }
+
+        // Typed tables whose row also carries the columns of the tables it joins by their key (ESCLOCAL: PESSOA + PESSOAJURIDICA).
+        private static readonly Dictionary<string, string[]> TabelasJuntas = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "ESCLOCAL", new[] { "PESSOA", "PESSOAJURIDICA" } }
+        };
+
+        // Writes the joined tables first (the first one's new key goes on to the others and to the main table) and deletes them
+        // last; each table's audit row is keyed by the main key and the joined one, which is also what it returns ("IDLOCAL;IDPESSOA").
+        private static string GravarJuntas(DataTable tabela, string[] juntas, Dictionary<string, object> valores,
+            Dictionary<string, object> originais, AcoesPagina acao, DbConnection conexao, DbTransaction transacao, out DataColumn[] chave)
+        {
+            List<string> ordem = new List<string>(juntas) { tabela.TableName };
+            if (acao == AcoesPagina.Excluir) ordem.Reverse();
+            List<DataColumn> completa = new List<DataColumn>();
+            Dictionary<string, List<string>> escritas = new Dictionary<string, List<string>>();
+            foreach (string nome in ordem)
+            {
+                DataColumn[] k;
+                escritas[nome] = new List<string>();
+                Executar(tabela, valores, originais, acao, conexao, transacao, true, out k, nome, escritas[nome]);
+                completa.InsertRange(nome == tabela.TableName ? 0 : completa.Count, Array.FindAll(k, c => !completa.Contains(c)));
+            }
+            chave = completa.ToArray();
+            string operacao = acao == AcoesPagina.Incluir ? "INCLUSÃO" : acao == AcoesPagina.Alterar ? "ALTERAÇÃO" : "EXCLUSÃO";
+            foreach (string nome in ordem)
+                if (escritas[nome].Count > 0) Auditar(nome, operacao, chave, valores, escritas[nome], conexao, transacao);
+            return ChaveTexto(chave, valores);
         }
 
         public static void Gravar(DataTable tabela, DbConnection conexao, DbTransaction transacao)
@@ -94,9 +126,10 @@ namespace Utils.Classes
         }
 
         private static string Executar(DataTable tabela, Dictionary<string, object> valores, Dictionary<string, object> originais,
-            AcoesPagina acao, DbConnection conexao, DbTransaction transacao, bool gerarChave, out DataColumn[] chave)
+            AcoesPagina acao, DbConnection conexao, DbTransaction transacao, bool gerarChave, out DataColumn[] chave,
+            string nome = null, List<string> escritas = null)
         {
-            string nome = tabela.TableName;
+            nome = nome ?? tabela.TableName;
             List<string> chaveBanco = new List<string>();
             List<string> colunas = new List<string>();
             foreach (string c in ColunasBanco(nome, conexao, transacao, chaveBanco))
@@ -151,7 +184,8 @@ namespace Utils.Classes
             }
             using (DbCommand cmd = Comando(conexao, transacao, sql.ToString(), parametros))
                 cmd.ExecuteNonQuery();
-            Auditar(nome, operacao, chave, valores, colunas, conexao, transacao);
+            if (escritas == null) Auditar(nome, operacao, chave, valores, colunas, conexao, transacao);
+            else escritas.AddRange(colunas);
             return ChaveTexto(chave, valores);
         }
 

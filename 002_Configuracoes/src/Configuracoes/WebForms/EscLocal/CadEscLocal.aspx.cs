@@ -570,6 +570,7 @@ namespace Configuracoes.WebForms.EscLocal
 								if (txtCNPJ.Text != string.Empty) dr.CNPJ = txtCNPJ.Text;
 								if (txtNomeContato.Text != string.Empty) dr.NOMECONTATO = txtNomeContato.Text.Trim().ToUpper();
 								if (txtDepartamentoContato.Text != string.Empty) dr.DEPARTAMENTOCONTATO = txtDepartamentoContato.Text.Trim().ToUpper();
+								dr.HABPRECADASTROALUNO = Convert.ToDecimal(rbHabPreCadastro.SelectedValue);
 								dr.ATTDADOSPRXLOGIN = Convert.ToDecimal(rbAttDadosPrxLogin.SelectedValue);
 								dr.ANOLETIVOVIGENTE = Convert.ToDecimal(txtAnoLetivoVigente.Text);
 																
