@@ -194,17 +194,16 @@ BEGIN
 END;
 //
 
--- A destinatario's row is pending (1) when created; the reading confirmation (an update) marks it read (0) with its date
+-- A recipient user's row is pending (1) when MENSAGEM.GravarDestinatarioUsuario creates it without SITUACAO; the only update
+-- is the reading confirmation (PopUpVisualizaMensagem.Confirmar writes the row back as it read it): it marks the row read (0)
 CREATE TRIGGER MENSAGEMDESTUSUARIO_BI BEFORE INSERT ON MENSAGEMDESTUSUARIO FOR EACH ROW
 BEGIN
   :NEW.SITUACAO := NVL(:NEW.SITUACAO, 1);
-  :NEW.DATAREGISTRO := NVL(:NEW.DATAREGISTRO, SYSDATE);
 END;
 //
 CREATE TRIGGER MENSAGEMDESTUSUARIO_BU BEFORE UPDATE ON MENSAGEMDESTUSUARIO FOR EACH ROW
 BEGIN
   :NEW.SITUACAO := 0;
-  :NEW.DATAREGISTRO := SYSDATE;
 END;
 //
 

@@ -17,7 +17,7 @@ namespace Escolar.Tests
         /// <summary>Texts of the alert() calls the page makes.</summary>
         public List<string> Alertas => Regex.Matches(Html, @"alert\('((?:[^'\\]|\\.)*)'\)").Cast<Match>().Select(m => Regex.Unescape(m.Groups[1].Value)).ToList();
         /// <summary>The URL the page's popup loads, if it opened one.</summary>
-        public string Popup => WebUtility.HtmlDecode(Regex.Match(Html, "id=\"popUp\" data-url=\"([^\"]*)\"").Groups[1].Value);
+        public string Popup => WebUtility.HtmlDecode(Regex.Match(Html, "id=\"(?:[^\"]*_)?popUp\" data-url=\"([^\"]*)\"").Groups[1].Value);
         /// <summary>The form name of the field (or control) whose name or id ends with the suffix.</summary>
         public string Id(string sufixo)
         {
@@ -58,6 +58,19 @@ namespace Escolar.Tests
             }
             string acao = WebUtility.HtmlDecode(Regex.Match(p.Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             var r = http.PostAsync(new Uri(p.Url, acao), new FormUrlEncodedContent(dados)).Result;
+            return new Pagina { Url = r.RequestMessage.RequestUri, Html = r.Content.ReadAsStringAsync().Result };
+        }
+
+        /// <summary>Posts the page's form as multipart/form-data with a file in the given field, plus the given changes (an upload).</summary>
+        public Pagina Enviar(Pagina p, string campoArquivo, string nomeArquivo, byte[] conteudo, params string[] campos)
+        {
+            var dados = Campos(p.Html);
+            for (int i = 0; i + 1 < campos.Length; i += 2) dados[p.Id(campos[i]) == "" ? campos[i] : p.Id(campos[i])] = campos[i + 1];
+            var form = new MultipartFormDataContent();
+            foreach (var d in dados) form.Add(new StringContent(d.Value), "\"" + d.Key + "\"");
+            form.Add(new ByteArrayContent(conteudo), "\"" + campoArquivo + "\"", "\"" + nomeArquivo + "\"");
+            string acao = WebUtility.HtmlDecode(Regex.Match(p.Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+            var r = http.PostAsync(new Uri(p.Url, acao), form).Result;
             return new Pagina { Url = r.RequestMessage.RequestUri, Html = r.Content.ReadAsStringAsync().Result };
         }
 

@@ -671,7 +671,7 @@ namespace Configuracoes.Classes.Mensagem
 								foreach (ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIORow drUser in dtUser)
 								{
 									drdtDestUser = dtDestUser.NewMENSAGEMDESTUSUARIORow();
-									if (dtDestUser.FindByIDMENSAGEMSEQUENCIAIDUSUARIO(drUser.IDUSUARIO, dr.IDMENSAGEM, 1) == null)
+									if (dtDestUser.FindByIDMENSAGEMSEQUENCIAIDUSUARIO(dr.IDMENSAGEM, 1, drUser.IDUSUARIO) == null)
 									{
 										drdtDestUser.IDMENSAGEM = dr.IDMENSAGEM;
 										drdtDestUser.IDMENSAGEMDEST = dr.IDMENSAGEMDEST;

@@ -117,7 +117,7 @@ namespace Configuracoes.WebForms.PopUp
             {
                 Configuracoes.Classes.Parametro.PARAMETRO prmt = new Configuracoes.Classes.Parametro.PARAMETRO();
                 string mensagemAnexoPath = prmt.GetValorParametro("3", null, null, "VTMANAGER", "CAMINHOMENSAGEMANEXO", null);
-                System.IO.DirectoryInfo anexo = new System.IO.DirectoryInfo(mensagemAnexoPath + @"\" + this.idMensagem.ToString().PadLeft(8, '0'));
+                System.IO.DirectoryInfo anexo = new System.IO.DirectoryInfo(mensagemAnexoPath + "/" + this.idMensagem.ToString().PadLeft(8, '0'));
                 if (anexo.Exists)
                 {
                     if (anexo.GetFiles().Length > 0)

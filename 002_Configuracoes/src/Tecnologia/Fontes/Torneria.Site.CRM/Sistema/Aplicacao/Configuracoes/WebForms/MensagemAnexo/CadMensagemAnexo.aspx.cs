@@ -96,7 +96,7 @@ namespace Configuracoes.WebForms.MensagemAnexo
 
             Configuracoes.Classes.Parametro.PARAMETRO param = new Configuracoes.Classes.Parametro.PARAMETRO();
 
-            DirectoryInfo dirAnexos = new DirectoryInfo(param.GetValorParametro("3", null, null, "VTMANAGER", "CAMINHOMENSAGEMANEXO", null) + "\\" + codigo.PadLeft(8, '0'));
+            DirectoryInfo dirAnexos = new DirectoryInfo(param.GetValorParametro("3", null, null, "VTMANAGER", "CAMINHOMENSAGEMANEXO", null) + "/" + codigo.PadLeft(8, '0'));
             if (!dirAnexos.Exists)
             {
                 dirAnexos.Create();
