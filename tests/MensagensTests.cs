@@ -131,7 +131,7 @@ namespace Escolar.Tests
             Assert.Equal("/WebForms/MensagemAnexo/CadMensagemAnexo.aspx?acao=2&Id=9301", url);
             var pop = site.Get(url);
             Assert.Contains("Título COM ANEXO", pop.Texto);
-            pop = site.Enviar(pop, pop.Id("ASPxFileManager1") + "$U", nome, new byte[] { 65, 66 }, "__EVENTTARGET", pop.Id("ASPxFileManager1"), "__EVENTARGUMENT", "U");
+            pop = site.EnviarArquivo(pop, pop.Id("ASPxFileManager1") + "$U", nome, new byte[] { 65, 66 }, "__EVENTTARGET", pop.Id("ASPxFileManager1"), "__EVENTARGUMENT", "U");
             Assert.Contains(nome, pop.Texto);
             Assert.True(File.Exists(Path.Combine(pasta, nome)));
             // the message shows its attachments to the reader

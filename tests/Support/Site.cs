@@ -61,19 +61,6 @@ namespace Escolar.Tests
             return new Pagina { Url = r.RequestMessage.RequestUri, Html = r.Content.ReadAsStringAsync().Result };
         }
 
-        /// <summary>Posts the page's form as multipart/form-data with a file in the given field, plus the given changes (an upload).</summary>
-        public Pagina Enviar(Pagina p, string campoArquivo, string nomeArquivo, byte[] conteudo, params string[] campos)
-        {
-            var dados = Campos(p.Html);
-            for (int i = 0; i + 1 < campos.Length; i += 2) dados[p.Id(campos[i]) == "" ? campos[i] : p.Id(campos[i])] = campos[i + 1];
-            var form = new MultipartFormDataContent();
-            foreach (var d in dados) form.Add(new StringContent(d.Value), "\"" + d.Key + "\"");
-            form.Add(new ByteArrayContent(conteudo), "\"" + campoArquivo + "\"", "\"" + nomeArquivo + "\"");
-            string acao = WebUtility.HtmlDecode(Regex.Match(p.Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
-            var r = http.PostAsync(new Uri(p.Url, acao), form).Result;
-            return new Pagina { Url = r.RequestMessage.RequestUri, Html = r.Content.ReadAsStringAsync().Result };
-        }
-
         static Dictionary<string, string> Campos(string html)
         {
             var d = new Dictionary<string, string>();
@@ -106,6 +93,19 @@ namespace Escolar.Tests
         {
             var p = Get("/Login/Login.aspx");
             return Postar(p, "btnLogar", "txtUsuario", login, "txtSenha", senha);
+        }
+
+        /// <summary>Posts the page's form as multipart/form-data with a file in the given field, plus the given changes (an upload posted by a control's __doPostBack, given in the changes).</summary>
+        public Pagina EnviarArquivo(Pagina p, string campoArquivo, string nomeArquivo, byte[] conteudo, params string[] campos)
+        {
+            var dados = Campos(p.Html);
+            for (int i = 0; i + 1 < campos.Length; i += 2) dados[p.Id(campos[i]) == "" ? campos[i] : p.Id(campos[i])] = campos[i + 1];
+            var form = new MultipartFormDataContent();
+            foreach (var d in dados) form.Add(new StringContent(d.Value), "\"" + d.Key + "\"");
+            form.Add(new ByteArrayContent(conteudo), "\"" + campoArquivo + "\"", "\"" + nomeArquivo + "\"");
+            string acao = WebUtility.HtmlDecode(Regex.Match(p.Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+            var r = http.PostAsync(new Uri(p.Url, acao), form).Result;
+            return new Pagina { Url = r.RequestMessage.RequestUri, Html = r.Content.ReadAsStringAsync().Result };
         }
     }
 
