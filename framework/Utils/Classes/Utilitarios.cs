@@ -252,9 +252,10 @@ namespace Utils.Classes
             return Convert.ChangeType(valor, tipo, CultureInfo.CurrentCulture);
         }
 
+        // A blank first item (no choice: the filters and cascades test for an empty SelectedValue), then one per row.
         public static ListItem[] MontaListaDropDown(DataTable tabela, string campoValor, string campoTexto)
         {
-            List<ListItem> itens = new List<ListItem>();
+            List<ListItem> itens = new List<ListItem> { new ListItem("", "") };
             foreach (DataRow r in tabela.Rows)
                 if (r.RowState != DataRowState.Deleted)
                     itens.Add(new ListItem(Convert.ToString(r[campoTexto]), Convert.ToString(r[campoValor])));
