@@ -25,7 +25,7 @@ http {
   client_body_temp_path $RUN_DIR/nginx/cb; fastcgi_temp_path $RUN_DIR/nginx/fc; proxy_temp_path $RUN_DIR/nginx/px;
   uwsgi_temp_path $RUN_DIR/nginx/uw; scgi_temp_path $RUN_DIR/nginx/sc;
   server {
-    listen 127.0.0.1:$PORT; root $ROOT/web;
+    listen 127.0.0.1:$PORT; root $ROOT/web; charset utf-8;
     # Pages that the code reaches through another module's folder are served by this application.
     rewrite ^/(ControleAcesso|Configuracoes)(/.*)\$ \$2 last;
     location = / { return 302 /Default.aspx; }
