@@ -40,15 +40,15 @@
 <asp:HiddenField ID="hfDataEmissaoAnterior" runat="server" />
 <asp:HiddenField ID="hfDataEmissaoAtual" runat="server" />
 Grupo de Empresas: <dx:ASPxComboBox ID="cmbGrupoEmpresas" runat="server" ClientInstanceName="cmbGrupoEmpresas" DataSourceID="sqdsGrupoEmpresas"
-  TextField="NOMEGRUPOEMPRESA" ValueField="IDGRUPOEMPRESA" onchange="cmbEmpresa.PerformCallback('')" />
+  TextField="NOMEGRUPOEMPRESA" ValueField="IDGRUPOEMPRESA" onchange="window.cmbEmpresa.PerformCallback('')" />
 Empresa: <dx:ASPxComboBox ID="cmbEmpresa" runat="server" ClientInstanceName="cmbEmpresa" DataSourceID="sqdsEmpresa"
-  TextField="NOMEEMPRESA" ValueField="IDEMPRESA" OnCallback="cmbEmpresa_Callback" onchange="cmbTrajetoes.PerformCallback('')" />
+  TextField="NOMEEMPRESA" ValueField="IDEMPRESA" OnCallback="cmbEmpresa_Callback" onchange="window.cmbTrajetoes.PerformCallback('')" />
 Trajetão: <dx:ASPxComboBox ID="cmbTrajetoes" runat="server" ClientInstanceName="cmbTrajetoes" DataSourceID="sqdsTrajetoes"
-  TextField="DESCRICAO" ValueField="IDTRAJETAO" OnCallback="cmbTrajetoes_Callback" onchange="cmbLinhaView.PerformCallback('')" />
+  TextField="DESCRICAO" ValueField="IDTRAJETAO" OnCallback="cmbTrajetoes_Callback" onchange="window.cmbLinhaView.PerformCallback('')" />
 Linha: <dx:ASPxComboBox ID="cmbLinhaView" runat="server" ClientInstanceName="cmbLinhaView" DataSourceID="sqdsLinha"
-  TextField="DESCRICAO" ValueField="IDLINHA" OnCallback="cmbLinhaView_Callback" onchange="cmbEstacao.PerformCallback('')" />
+  TextField="DESCRICAO" ValueField="IDLINHA" OnCallback="cmbLinhaView_Callback" onchange="window.cmbEstacao.PerformCallback('')" />
 Estação: <dx:ASPxComboBox ID="cmbEstacao" runat="server" ClientInstanceName="cmbEstacao" DataSourceID="sqdsEstacao"
-  TextField="DESCRICAO" ValueField="IDESTACAO" OnCallback="cmbEstacao_Callback" onchange="cmbVigencia.PerformCallback('')" />
+  TextField="DESCRICAO" ValueField="IDESTACAO" OnCallback="cmbEstacao_Callback" onchange="window.cmbVigencia.PerformCallback('')" />
 Vigência: <dx:ASPxComboBox ID="cmbVigencia" runat="server" ClientInstanceName="cmbVigencia" DataSourceID="sqdsVigencia"
   TextField="ANO" ValueField="ANO" OnCallback="cmbVigencia_Callback" onchange="cpCadastro.PerformCallback('VALIDA_ANO_VIGENTE')" />
 <dx:ASPxCallbackPanel ID="cpCadastro" runat="server" ClientInstanceName="cpCadastro" OnCallback="cpCadastro_Callback">
