@@ -219,7 +219,7 @@ namespace DevExpress.Web
     /// <summary>
     /// Grid over a DataTable/DataView/IDataSource. All rows are rendered; paging, focusing a row (click) and the
     /// selection check boxes work in the browser and are posted back in hidden fields/check boxes, so they survive the
-    /// re-bind that pages do in Page_Load. Edit/Update/Cancel links post back (RowUpdating).
+    /// re-bind that pages do in Page_Load. Edit/Update/Cancel links (and Enter/Esc in the row editor) post back (RowUpdating).
     /// </summary>
     [ParseChildren(true), PersistChildren(false)]
     public class ASPxGridView : WebControl, IPostBackDataHandler, IPostBackEventHandler
@@ -568,11 +568,22 @@ namespace DevExpress.Web
             object value = DataHelper.GetValue(rows[index], data.FieldName);
             if (editing && IsEditable(data))
                 return "<input type=\"text\" name=\"" + UniqueID + "$E" + position + "\" value=\"" +
-                    HttpUtility.HtmlAttributeEncode(ListEditItemCollection.ValueText(value)) + "\" style=\"width:95%\" />";
+                    HttpUtility.HtmlAttributeEncode(ListEditItemCollection.ValueText(value)) + "\" style=\"width:95%\" onkeydown=\"" +
+                    HttpUtility.HtmlAttributeEncode(EditorKeys) + "\" />";
             ASPxGridViewColumnDisplayTextEventArgs e = new ASPxGridViewColumnDisplayTextEventArgs(data, index, value ?? DBNull.Value, data.FormatValue(value));
             ASPxGridViewColumnDisplayTextEventHandler handler = (ASPxGridViewColumnDisplayTextEventHandler)Events[EventDisplayText];
             if (handler != null) handler(this, e);
             return HttpUtility.HtmlEncode(e.DisplayText ?? string.Empty);
+        }
+
+        // In the row editor Enter updates and Esc cancels the edit, as in DevExpress (not the form's first button).
+        private string EditorKeys
+        {
+            get
+            {
+                return "var k=event.which||event.keyCode;if(k==13||k==27){__doPostBack('" + HttpUtility.JavaScriptStringEncode(UniqueID) +
+                    "',k==13?'U':'C');return false;}";
+            }
         }
 
         private string Link(string argument, string text)

@@ -1,4 +1,5 @@
 // Input masks for the Utils.Controls text boxes: each carries data-mask="inteiro|telefone|cep|cepexterior|data|cpf".
+// telefone: (DD) NNNN-NNNN up to 10 digits (PopUpCadTelefone's rule), (DD) NNNNN-NNNN with 11.
 (function () {
     var mascaras = { telefone: '(##) #####-####', cep: '#####-###', data: '##/##/####', cpf: '###.###.###-##' };
     function aplica(valor, mascara) {
@@ -9,7 +10,8 @@
     function formata(e) {
         var t = e.target, tipo = t.getAttribute && t.getAttribute('data-mask');
         if (!tipo || tipo == 'cepexterior') return;
-        t.value = tipo == 'inteiro' ? t.value.replace(/\D/g, '') : aplica(t.value, mascaras[tipo]);
+        var m = tipo == 'telefone' && t.value.replace(/\D/g, '').length <= 10 ? '(##) ####-####' : mascaras[tipo];
+        t.value = tipo == 'inteiro' ? t.value.replace(/\D/g, '') : aplica(t.value, m);
     }
     document.addEventListener('input', formata, true);
 })();
