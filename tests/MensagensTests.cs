@@ -186,6 +186,7 @@ namespace Escolar.Tests
             Historico(site.Postar(ver, "btnHistorico").Popup, "21", id);
             Historico(site.Postar(ver, "btnHistorico", "pcPainel", "1").Popup, "22", id);
             Assert.Equal("INCLUSÃO ALTERAÇÃO", Banco.Valor("SELECT GROUP_CONCAT(OPERACAO ORDER BY IDAUDITORIA SEPARATOR ' ') FROM AUDITORIA WHERE IDFUNCIONALIDADE = 21 AND CHAVE1 = '" + id + "'"));
+            Assert.Equal("INCLUSÃO INCLUSÃO EXCLUSÃO", Banco.Valor("SELECT GROUP_CONCAT(OPERACAO ORDER BY IDAUDITORIA SEPARATOR ' ') FROM AUDITORIA WHERE IDFUNCIONALIDADE = 22 AND CHAVE1 = '" + id + "'"));
 
             site.Postar(Listar(site, "/WebForms/MensagemGrupo/ConsMensagemGrupo.aspx", "txtCodigo", id), "btnExcluir", "grdConsulta$F", "0:" + id);
             Assert.Null(Banco.Valor("SELECT IDGRUPO FROM MENSAGEMGRP WHERE IDGRUPO = " + id));
