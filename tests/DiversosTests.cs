@@ -60,8 +60,10 @@ namespace Escolar.Tests
             Assert.Contains("/formularios/SolicitacaoValeTransporte.aspx", site.Logar("escola", "escola123").Html);
             var p = site.Get("/formularios/SolicitacaoValeTransporte.aspx");
             Assert.Contains("Vale Transporte > Solicitação de Vale Transporte", p.Texto);
-            Assert.Contains("GRUPO PREFEITURA", p.Texto);
-            Assert.DoesNotContain("TERMINAL CENTRO", p.Texto);
+            // opens on the group of the user's company, named in the title, with its requests listed
+            Assert.Contains("<option value=\"1045\" selected=\"selected\">GRUPO PREFEITURA</option>", p.Html);
+            Assert.Contains("Solicitação de Vale Transporte - GRUPO PREFEITURA", p.Html);
+            Assert.Contains("TERMINAL CENTRO", p.Texto);
             p = SolicitacaoAteVigencia(site);
             Assert.Contains("SECRETARIA DE EDUCAÇÃO", p.Texto);
             Assert.Contains("CENTRO - CONTINENTE", p.Texto);

@@ -101,6 +101,24 @@ namespace Escolar.Tests
             Assert.Equal("secretaria@escola9102.test", Valor("SELECT DESCRICAO FROM PESSOAENDERECOELETRONICO WHERE IDPESSOA = " + idPessoa));
         }
 
+        [Fact]
+        public void EnderecoAlteradoGuardaSeuTipo()
+        {
+            var s = new Site();
+            s.Logar("escola", "escola123");
+            var tela = s.Postar(NovaInstituicao(s), "btnIncluirEnd");
+            s.Postar(Abrir(s, tela), "btnSalvarFechar", "ddlTipoEndereco", "3", "ddlMunicipio", "1", "txtLogradouro", "RUA DO CORREIO", "txtNumero", "10");
+            Salvar(s, s.Postar(tela, "btnGeraPostBack"), "9103", "Escola Teste Correspondencia");
+            string idLocal = Valor("SELECT IDLOCAL FROM ESCLOCAL WHERE IDINTEGRACAO = '9103'"), idPessoa = Valor("SELECT IDPESSOA FROM ESCLOCAL WHERE IDINTEGRACAO = '9103'");
+            var cad = s.Postar(s.Postar(s.Get("/WebForms/EscLocal/ConsEscLocal.aspx"), "btnPesquisar", "txtCodigoInt", "9103"), "btnAlterar", "grdConsulta_F", "0:" + idLocal);
+            tela = s.Postar(cad, "btnAlterarEnd", "grdEndereco$S", Valor("SELECT IDPESSOAENDERECO FROM PESSOAENDERECO WHERE IDPESSOA = " + idPessoa));
+            var pop = Abrir(s, tela);
+            Assert.Contains("<option selected=\"selected\" value=\"3\">CORRESPOND", pop.Html);   // CORRESPONDÊNCIA
+            s.Postar(pop, "btnSalvarFechar", "txtNumero", "20");
+            s.Postar(s.Postar(tela, "btnGeraPostBack"), "btnSalvarFechar");
+            Assert.Equal("20;3", Valor("SELECT NUMERO || ';' || TIPO FROM PESSOAENDERECO WHERE IDPESSOA = " + idPessoa));
+        }
+
         [Theory]
         [InlineData("2", "escola@sem-ponto", true)]
         [InlineData("2", "sem-arroba.test", true)]
@@ -180,6 +198,7 @@ namespace Escolar.Tests
 
             cad = s.Postar(lista, "btnAlterar", "grdConsulta_F", "0:3;3;3;3");
             Assert.Contains("Alterar Séries ou Cursos da Instituição de Ensino", cad.Texto);
+            Assert.Matches("<select disabled=\"disabled\" name=\"[^\"]*ddlTurno\"", cad.Html);   // the key can't be changed
             string hist = s.Postar(cad, "btnHistorico").Popup;
             Assert.True(Tem(hist, "Func=8") && Tem(hist, "Id1=3") && Tem(hist, "Id2=3") && Tem(hist, "Id3=3") && Tem(hist, "Id4=3"), hist);
             s.Postar(cad, "btnSalvarFechar", "rbAtvDom", "1");

@@ -81,9 +81,13 @@ namespace Escolar.Tests
         [Fact]
         public void ManualOperacionalEBaixado()
         {
-            var site = new Site();
-            var p = site.Postar(site.Get("/Login/Login.aspx"), "lbManualOperacional");
-            Assert.StartsWith("%PDF", p.Html);
+            // The whole file and nothing after it, every time (Mono may run the page on after Response.End).
+            string manual = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Dados", "Manual_Operacional.pdf"));
+            for (int i = 0; i < 5; i++)
+            {
+                var site = new Site();
+                Assert.Equal(manual, site.Postar(site.Get("/Login/Login.aspx"), "lbManualOperacional").Html);
+            }
         }
 
         [Fact]

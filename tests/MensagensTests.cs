@@ -111,6 +111,21 @@ namespace Escolar.Tests
             Assert.Equal("1/1 8/1", Banco.Valor("SELECT GROUP_CONCAT(IDUSUARIO || '/' || SITUACAO ORDER BY IDUSUARIO SEPARATOR ' ') FROM MENSAGEMDESTUSUARIO WHERE IDMENSAGEM = 9201"));
         }
 
+        [Fact]
+        public void Destinatarios_GrupoEUmUsuarioDeleSalvosJuntosRecebemUmaVez()
+        {
+            NovaMensagem(9202, "GRUPO E MEMBRO");
+            var site = new Site();
+            site.Logar("escola", "escola123");
+            string url = site.Postar(Listar(site, "/WebForms/Mensagem/ConsMensagem.aspx", "txtCodigo", "9202"), "btnDestinatario", "grdConsulta$F", "0:9202").Popup;
+            var pop = site.Postar(site.Postar(site.Get(url), "btnPesquisar", "ddlTipoDestinatario", "G", "txtNome", "DIRETORES"), "btnAdicionar", "grdConsulta$S", "1;G");
+            pop = site.Postar(site.Postar(pop, "btnPesquisar", "ddlTipoDestinatario", "U", "txtNome", "CECILIA"), "btnAdicionar", "grdConsulta$S", "8;U");   // a member of group 1
+            pop = site.Postar(pop, "btnSalvar");
+            Assert.Empty(pop.Alertas);
+            Assert.Equal("G1 U8", Banco.Valor("SELECT GROUP_CONCAT(TIPO || NVL(IDGRUPO, IDUSUARIO) ORDER BY TIPO SEPARATOR ' ') FROM MENSAGEMDEST WHERE IDMENSAGEM = 9202"));
+            Assert.Equal("2 8", Banco.Valor("SELECT GROUP_CONCAT(IDUSUARIO ORDER BY IDUSUARIO SEPARATOR ' ') FROM MENSAGEMDESTUSUARIO WHERE IDMENSAGEM = 9202"));
+        }
+
         [Theory]
         [InlineData(1, new[] { 2, 8 })]   // user 2 and school 2 (user 8)
         [InlineData(2, new[] { 1 })]      // department 1
@@ -134,6 +149,8 @@ namespace Escolar.Tests
             pop = site.EnviarArquivo(pop, pop.Id("ASPxFileManager1") + "$U", nome, new byte[] { 65, 66 }, "__EVENTTARGET", pop.Id("ASPxFileManager1"), "__EVENTARGUMENT", "U");
             Assert.Contains(nome, pop.Texto);
             Assert.True(File.Exists(Path.Combine(pasta, nome)));
+            // downloaded whole, with nothing of the page after it
+            Assert.Equal("AB", site.Postar(pop, null, "__EVENTTARGET", pop.Id("ASPxFileManager1"), "__EVENTARGUMENT", "D" + nome).Html);
             // the message shows its attachments to the reader
             Assert.Contains(nome, site.Get("/WebForms/PopUp/PopUpVisualizaMensagem.aspx?acao=1&idMensagem=9301").Texto);
 

@@ -94,6 +94,7 @@ namespace Escolar.Tests
                 d[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
             foreach (Match m in Regex.Matches(html, "<select[^>]*name=\"([^\"]+)\"[^>]*>([\\s\\S]*?)</select>"))
             {
+                if (m.Value.StartsWith("<select disabled")) continue;   // a browser posts no locked list
                 var sel = Regex.Match(m.Groups[2].Value, "<option[^>]*selected[^>]*value=\"([^\"]*)\"|<option[^>]*value=\"([^\"]*)\"[^>]*selected");
                 var prim = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
                 d[m.Groups[1].Value] = WebUtility.HtmlDecode(sel.Success ? sel.Groups[1].Value + sel.Groups[2].Value : prim.Groups[1].Value);

@@ -1,6 +1,7 @@
 // Page base classes: the logged user/company/module from the session and the search data shared by list and edit pages.
 using System;
 using System.Data;
+using System.Threading;
 using System.Web.UI;
 
 namespace Utils.Classes
@@ -26,6 +27,14 @@ namespace Utils.Classes
         {
             get { return Session["Dados_Pesquisa"] as DataTable; }
             set { Session["Dados_Pesquisa"] = value; }
+        }
+
+        // Mono may deliver the abort of Response.End only after the page's own catch blocks have run on: a page whose
+        // response was ended (a download) renders nothing after it.
+        protected override void Render(HtmlTextWriter writer)
+        {
+            if ((Thread.CurrentThread.ThreadState & ThreadState.AbortRequested) == 0)
+                base.Render(writer);
         }
     }
 

@@ -78,6 +78,14 @@ namespace Utils.Controls
             get { return SelectedValue == string.Empty ? null : SelectedValue; }
             set { CampoUtils.Selecionar(this, value); }
         }
+
+        // Mono marks a disabled list only with the class aspNetDisabled: the browser must find it locked, as on .NET.
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            if (!IsEnabled)
+                writer.AddAttribute(HtmlTextWriterAttribute.Disabled, "disabled");
+            base.AddAttributesToRender(writer);
+        }
     }
 
     public class RadioButtonListUtils : RadioButtonList, ICampoUtils

@@ -209,7 +209,7 @@ namespace Escolar.Login
                                         SessionsRep.AddSession(this.Page, Sessoes.LoginUsuario_Logado, dtUsuario[0].LOGIN);
                                         SessionsRep.AddSession(this.Page, Sessoes.IdEmpresa_Logado, Convert.ToInt32(dtUsuarioEmpresa[0].IDEMPRESA));
                                         SessionsRep.AddSession(this.Page, Sessoes.NomeEmpresa_Logado, dtUsuarioEmpresa[0].APELIDO);
-                                        Session["Usuario"] = new ControleAcesso.Classes.Usuarios.UsuarioAutenticaoCookie { IDEMPRESA = dtUsuarioEmpresa[0].IDEMPRESA.ToString() };
+                                        Session["Usuario"] = new ControleAcesso.Classes.Usuarios.UsuarioAutenticaoCookie { IDEMPRESA = dtUsuarioEmpresa[0].IDEMPRESA.ToString(), IDGRUPOEMPRESA = dtUsuarioEmpresa[0]["IDGRUPOEMPRESA"].ToString(), NOMEGRUPOEMPRESA = dtUsuarioEmpresa[0]["NOMEGRUPOEMPRESA"].ToString() };
 
                                         SessionsRep.AddSession(this.Page, Sessoes.Menu, dtMenu);
 

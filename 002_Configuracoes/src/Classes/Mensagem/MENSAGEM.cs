@@ -645,6 +645,7 @@ namespace Configuracoes.Classes.Mensagem
 
 							if (dr.TIPO == "U")
 							{
+								if (dtDestUser.FindByIDMENSAGEMSEQUENCIAIDUSUARIO(dr.IDMENSAGEM, 1, dr.IDUSUARIO) != null) continue;
 								drdtDestUser = dtDestUser.NewMENSAGEMDESTUSUARIORow();
 								drdtDestUser.IDMENSAGEM = dr.IDMENSAGEM;
 								drdtDestUser.IDMENSAGEMDEST = dr.IDMENSAGEMDEST;

@@ -218,6 +218,7 @@ namespace Configuracoes.WebForms.PopUp
 
                 rbPrincipal.SelectedValue = row.PRINCIPAL.ToString();
                 rbSituacao.SelectedValue = row.SITUACAO.ToString();
+                ddlTipoEndereco.SelectedValue = row.TIPO.ToString();
 
                 ddlUF.Enabled = ddlPais.SelectedValue == idPaisPadrao;
             }
