@@ -64,6 +64,7 @@ namespace Escolar.Tests
             Assert.Contains("<option value=\"1045\" selected=\"selected\">GRUPO PREFEITURA</option>", p.Html);
             Assert.Contains("Solicitação de Vale Transporte - GRUPO PREFEITURA", p.Html);
             Assert.Contains("TERMINAL CENTRO", p.Texto);
+            Assert.Contains("SECRETARIA DE EDUCAÇÃO", p.Texto);   // the group's companies, to choose from
             p = SolicitacaoAteVigencia(site);
             Assert.Contains("SECRETARIA DE EDUCAÇÃO", p.Texto);
             Assert.Contains("CENTRO - CONTINENTE", p.Texto);

@@ -126,6 +126,20 @@ namespace Escolar.Tests
             Assert.Equal("2 8", Banco.Valor("SELECT GROUP_CONCAT(IDUSUARIO ORDER BY IDUSUARIO SEPARATOR ' ') FROM MENSAGEMDESTUSUARIO WHERE IDMENSAGEM = 9202"));
         }
 
+        [Fact]
+        public void Destinatarios_GrupoAdicionadoDepoisDeUmMembroJaGravadoSoAlcancaOsOutros()
+        {
+            NovaMensagem(9203, "MEMBRO E DEPOIS GRUPO");
+            var site = new Site();
+            site.Logar("escola", "escola123");
+            string url = site.Postar(Listar(site, "/WebForms/Mensagem/ConsMensagem.aspx", "txtCodigo", "9203"), "btnDestinatario", "grdConsulta$F", "0:9203").Popup;
+            var pop = site.Postar(site.Postar(site.Get(url), "btnPesquisar", "ddlTipoDestinatario", "U", "txtNome", "MONTEIRO"), "btnAdicionar", "grdConsulta$S", "2;U");
+            Assert.Empty(site.Postar(pop, "btnSalvar").Alertas);
+            pop = site.Postar(site.Postar(site.Get(url), "btnPesquisar", "ddlTipoDestinatario", "G", "txtNome", "DIRETORES"), "btnAdicionar", "grdConsulta$S", "1;G");   // users 2 and 8
+            Assert.Empty(site.Postar(pop, "btnSalvar").Alertas);
+            Assert.Equal("2U 8G", Banco.Valor("SELECT GROUP_CONCAT(MDU.IDUSUARIO || MD.TIPO ORDER BY MDU.IDUSUARIO SEPARATOR ' ') FROM MENSAGEMDESTUSUARIO MDU JOIN MENSAGEMDEST MD ON MD.IDMENSAGEMDEST = MDU.IDMENSAGEMDEST WHERE MDU.IDMENSAGEM = 9203"));
+        }
+
         [Theory]
         [InlineData(1, new[] { 2, 8 })]   // user 2 and school 2 (user 8)
         [InlineData(2, new[] { 1 })]      // department 1

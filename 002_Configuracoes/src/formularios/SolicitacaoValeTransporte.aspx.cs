@@ -24,6 +24,7 @@ namespace Configuracoes.formularios {
                 }
 
                 this.CarregarCombo();
+                if (this.cmbGrupoEmpresas.Value != null) this.cmbEmpresa.DataBind();
                 this.CarregarDados();
                 this.hfSomentezSelecao.Value = "S";
             }

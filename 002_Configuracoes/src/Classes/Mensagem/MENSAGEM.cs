@@ -640,6 +640,11 @@ namespace Configuracoes.Classes.Mensagem
 					{
 						if (dr.RowState == DataRowState.Added)
 						{
+							//Usuários já gravados na mensagem (lidos na transação, após a exclusão dos destinatários removidos)
+							if (dtDestUser.Rows.Count == 0)
+								using (OracleCommand cmd = new OracleCommand("SELECT * FROM MENSAGEMDESTUSUARIO WHERE IDMENSAGEM = " + dr.IDMENSAGEM.ToString(), cnx) { Transaction = tran })
+								using (IDataReader leitor = cmd.ExecuteReader())
+									dtDestUser.Load(leitor);
 							DsMENSAGEM.MENSAGEMDESTUSUARIORow drdtDestUser;
 							ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIODataTable dtUser = new ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIODataTable();
 
