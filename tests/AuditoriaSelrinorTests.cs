@@ -63,6 +63,23 @@ namespace Escolar.Tests
             Assert.DoesNotContain("3778_", site.Postar(cons, "btnPesquisar", "txtNomeInstituicao", "ESCOLA MUNICIPAL C").Texto);
         }
 
+        // An empty line among the detail lines is skipped (the lines keep their numbers); a file dated in another year than the
+        // school's (its records take the school's year) is still refused the second time.
+        [Fact]
+        public void LinhaVaziaEPuladaEArquivoDeOutroAnoNaoEProcessadoDuasVezes()
+        {
+            var site = new Site();
+            site.Logar("escola", "escola123");
+            string linhas = "C;3781\r\nD;LUCAS PEREIRA NUNES;10052012;SEL001;ROSA NUNES\r\n\r\nD;CARLA SOUZA LIMA;05052012;SEL999;SONIA LIMA\r\n";
+            Assert.Contains("Processamento Efetuado com Sucesso! ", Processar(site, "3781_20261204_080000.txt", Encoding.UTF8.GetBytes(linhas)).Alertas);
+            Assert.Equal("2,4", Banco.Valor("SELECT GROUP_CONCAT(D.IDLINHADET ORDER BY D.IDLINHADET) FROM ESCAUDITORIAARQDET D INNER JOIN ESCAUDITORIAARQ A ON A.IDAUDITORIA = D.IDAUDITORIA WHERE A.NOMEARQUIVO = '3781_20261204_080000'"));
+
+            string nome = "3781_" + (DateTime.Now.Year + 1) + "0105_080000.txt";
+            Assert.Contains("Processamento Efetuado com Sucesso! ", Processar(site, nome, Encoding.UTF8.GetBytes(linhas)).Alertas);
+            Assert.Equal(new[] { "O arquivo selecionado já foi processado!" }, Processar(site, nome, Encoding.UTF8.GetBytes(linhas)).Alertas);
+            Assert.Equal(1L, Convert.ToInt64(Banco.Valor("SELECT COUNT(*) FROM ESCAUDITORIAARQ WHERE NOMEARQUIVO = '" + nome.Replace(".txt", "") + "' AND ANOLETIVO = " + DateTime.Now.Year)));
+        }
+
         // The file's checks before processing; "seed" stands for the name of the file the seed already holds.
         [Theory]
         [InlineData("3781_20261202_080000.csv", "C;3781\nD;A;01012012;X;B", "Formato do Arquivo Selecionado não Permitido !")]

@@ -28,6 +28,8 @@ namespace Escolar.Tests
             Assert.Matches("^[0-9]+$", novo["IDPARAMETRO"].ToString());
             Assert.Equal("4", novo["IDMODULO"].ToString());
             Assert.Equal(Ano.ToString(), novo["ANO"].ToString());
+            // a parameter the page has no field for keeps its value
+            Assert.Equal("10,20", Banco.Valor("SELECT VALORPARAMETRO FROM PARAMETRO WHERE IDEMPRESA = 1 AND NOMEPARAMETRO = 'LISTACODPDVPARCEIRO'"));
         }
 
         [Theory]

@@ -72,7 +72,7 @@ namespace Escolar.Tests
             // phone tied to that address, e-mail
             tela = s.Postar(cad, "btnIncluirTel");
             pop = Abrir(s, tela);
-            string endereco = Regex.Match(pop.Html, "<option value=\"(\\d+)\">CURITIBA").Groups[1].Value;
+            string endereco = Regex.Match(pop.Html, "<option value=\"(-?\\d+)\">CURITIBA").Groups[1].Value;
             s.Postar(pop, "btnSalvarFechar", "txtTelefone", "4133334444", "ddlEnderecoRel", endereco);
             tela = s.Postar(s.Postar(tela, "btnGeraPostBack"), "btnIncluirEndElet");
             s.Postar(Abrir(s, tela), "btnSalvarFechar", "txtDescricao", "Contato@Escola9102.test");
@@ -228,12 +228,13 @@ namespace Escolar.Tests
             var pop = Abrir(s, inicio);
             Assert.Contains("SECRETARIA, atualize os dados cadastrais da instituição de ensino.", pop.Texto);
             Assert.Contains("value=\"ceciliameireles@escola.test\"", pop.Html);
+            Assert.Contains("selected=\"selected\" value=\"4\">CURITIBA<", pop.Html);   // its address is in PR, not in the default SC
             Assert.Equal(new[] { " - O campo Logradouro deve ser preenchido!" }, s.Postar(pop, "btnSalvar", "txtLogradouro", "").Alertas);
             var r = s.Postar(pop, "btnSalvar", "txtLogradouro", "Rua Nova", "txtFoneCelularContato", "48988887777", "txtFoneComercial", "4833330000",
                 "txtEmailPrincipal", "Diretoria@Cecilia.test", "txtEmailAlternativo", "");
             Assert.Contains("window.parent.popUp.Hide()", r.Html);
             Assert.Equal("0", Valor("SELECT ATTDADOSPRXLOGIN FROM ESCLOCAL WHERE IDLOCAL = 2"));
-            Assert.Equal("RUA NOVA", Valor("SELECT LOGRADOURO FROM PESSOAENDERECO WHERE IDPESSOA = 2 AND PRINCIPAL = 1 AND TIPO = 2"));
+            Assert.Equal("RUA NOVA 1 PR 4", Valor("SELECT LOGRADOURO || ' ' || IDPAIS || ' ' || UF || ' ' || IDMUNICIPIO FROM PESSOAENDERECO WHERE IDPESSOA = 2 AND PRINCIPAL = 1 AND TIPO = 2"));
             Assert.Equal("4833330000;48988887777", Valor("SELECT GROUP_CONCAT(TELEFONE ORDER BY TIPO DESC SEPARATOR ';') FROM PESSOATELEFONE WHERE IDPESSOA = 2 AND SITUACAO = 1"));
             Assert.Equal("diretoria@cecilia.test", Valor("SELECT GROUP_CONCAT(DESCRICAO) FROM PESSOAENDERECOELETRONICO WHERE IDPESSOA = 2 AND SITUACAO = 1"));
             Assert.Equal("", new Site().Logar("atualiza", "atualiza123").Popup);

@@ -208,6 +208,10 @@ namespace Escolar.Tests
             Assert.Equal("D2 E2", Banco.Valor("SELECT GROUP_CONCAT(TIPO || NVL(IDDEPARTAMENTO, IDLOCAL) ORDER BY TIPO SEPARATOR ' ') FROM MENSAGEMGRPDEST WHERE IDGRUPO = " + id));
 
             lista = Listar(site, "/WebForms/MensagemGrupo/ConsMensagemGrupo.aspx", "txtDescricao", "COORDENADORES");
+            // with every recipient removed the group is not saved
+            cad = site.Postar(site.Postar(lista, "btnAlterar", "grdConsulta$F", "0:" + id), "btnRemover", "grdDestinatario$S", "2;E");
+            cad = site.Postar(site.Postar(cad, "btnRemover", "grdDestinatario$S", "2;D"), "btnSalvarFechar");
+            Assert.Equal(new[] { " - O Grupo deve ter pelo menos um destinatário adicionado!" }, cad.Alertas);
             cad = site.Postar(site.Postar(lista, "btnAlterar", "grdConsulta$F", "0:" + id), "btnRemover", "grdDestinatario$S", "2;E");
             lista = site.Postar(cad, "btnSalvarFechar", "rbSituacao", "0");
             Assert.Equal("0 D2", Banco.Valor("SELECT G.SITUACAO || ' ' || GROUP_CONCAT(D.TIPO || NVL(D.IDDEPARTAMENTO, D.IDLOCAL) SEPARATOR ' ') FROM MENSAGEMGRP G JOIN MENSAGEMGRPDEST D ON D.IDGRUPO = G.IDGRUPO WHERE G.IDGRUPO = " + id + " GROUP BY G.SITUACAO"));

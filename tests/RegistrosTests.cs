@@ -180,5 +180,21 @@ namespace Escolar.Tests
             Assert.Equal(auditar ? new[] { "INCLUSÃO", "ALTERAÇÃO", "EXCLUSÃO" } : new string[0], auditoria.Select(r => (string)r["OPERACAO"]));
             Assert.All(auditoria, r => Assert.Equal(proxima + "|2|4|ES", r["CHAVE1"] + "|" + r["IDUSUARIO"] + "|" + r["IDFUNCIONALIDADE"] + "|" + r["SIGLAMODULO"]));
         }
+
+        // Utilitarios.Gravar of a table: an added row with no key gets MAX+1, in the database and in the row.
+        [Fact]
+        public void GravarTabelaPoeAChaveNovaNaLinha()
+        {
+            var tabela = new DsESCNIVEL().ESCNIVEL;
+            var linha = tabela.AddESCNIVELRow(0, Unico("GRAVAR TABELA"), 1);
+            using (var cnx = new OracleConnection(Banco.Conexao))
+            {
+                cnx.Open();
+                var tran = cnx.BeginTransaction();
+                Utilitarios.Gravar(tabela, cnx, tran);
+                tran.Commit();
+            }
+            Assert.Equal(linha.DESCRICAO, Banco.Valor("SELECT DESCRICAO FROM ESCNIVEL WHERE IDNIVEL = " + linha.IDNIVEL));
+        }
     }
 }

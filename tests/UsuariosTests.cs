@@ -89,15 +89,18 @@ namespace Escolar.Tests
             Assert.Equal(0, Convert.ToInt32(Banco.Valor("SELECT COUNT(*) FROM USUARIO WHERE NOMECOMPLETO = UPPER('" + nome + "') OR LOGIN IS NULL")));
         }
 
-        [Fact]
-        public void SemAsConfiguracoesDeEmailNemCadastroNemRecuperacaoEnviam()
+        // The mail host's parameter missing, or there with no value.
+        [Theory]
+        [InlineData("DELETE FROM PARAMETRO WHERE NOMEPARAMETRO = 'CADUSUARIOEMAILSMTP'")]
+        [InlineData("UPDATE PARAMETRO SET VALORPARAMETRO = NULL WHERE NOMEPARAMETRO = 'CADUSUARIOEMAILSMTP'")]
+        public void SemAsConfiguracoesDeEmailNemCadastroNemRecuperacaoEnviam(string semSmtp)
         {
             var site = new Site();
             site.Logar("escola", "escola123");
             var cad = site.Get("/WebForms/Usuario/CadUsuario.aspx?acao=2");
             var pop = site.Get("/WebForms/Senha/RecuperacaoSenha.aspx?acao=1");
             object smtp = Banco.Valor("SELECT VALORPARAMETRO FROM PARAMETRO WHERE NOMEPARAMETRO = 'CADUSUARIOEMAILSMTP'");
-            Executar("DELETE FROM PARAMETRO WHERE NOMEPARAMETRO = 'CADUSUARIOEMAILSMTP'");
+            Executar(semSmtp);
             try
             {
                 Assert.Contains("ATENÇÃO: As Configurações de Envio de Email para Usuários não foram definidas! Contate o Administrador do Sistema.",
@@ -107,6 +110,7 @@ namespace Escolar.Tests
             }
             finally
             {
+                Executar("DELETE FROM PARAMETRO WHERE NOMEPARAMETRO = 'CADUSUARIOEMAILSMTP'");
                 Executar("INSERT INTO PARAMETRO VALUES (1, '3', NULL, 'CADUSUARIOEMAILSMTP', '" + smtp + "', NULL, 1)");
             }
             Assert.Equal(0, Convert.ToInt32(Banco.Valor("SELECT COUNT(*) FROM USUARIO WHERE NOMECOMPLETO = 'SEM CONFIGURACAO'")));
@@ -159,10 +163,16 @@ namespace Escolar.Tests
             string mail = Correio.Esperar("recupera@escola.test", caixa);
             Assert.Contains("Login: recupera", mail);
             string senha = Regex.Match(mail, @"Nova Senha: (\S+)").Groups[1].Value;
+            // Nothing changes until the link in the mail is followed: whoever typed the login can't lock the owner out.
+            Assert.Equal(Md5("recupera123"), Banco.Valor("SELECT SENHA FROM USUARIO WHERE LOGIN = 'recupera'"));
+            Assert.Contains("Senha inválida ou Usuário inexistente!", new Site().Logar("recupera", senha).Alertas);
+            string link = Regex.Match(mail, @"http\S+RecuperacaoSenha\.aspx\?Confirma=\w+").Value;
+            Assert.Contains("A nova senha foi confirmada e já pode ser usada no login.", new Site().Get(link).Alertas);
             var u = Banco.Consultar("SELECT SENHA, ALTSENHAPRXLOGIN FROM USUARIO WHERE LOGIN = 'recupera'").Rows[0];
             Assert.Equal(new object[] { Md5(senha), 1m }, u.ItemArray);
             Assert.EndsWith(Senha, new Site().Logar("recupera", senha).Url.AbsolutePath);
             Assert.Contains("Senha inválida ou Usuário inexistente!", new Site().Logar("recupera", "recupera123").Alertas);
+            Assert.Contains("O link de confirmação da nova senha é inválido ou já foi usado.", new Site().Get(link).Alertas);
         }
 
         [Theory]

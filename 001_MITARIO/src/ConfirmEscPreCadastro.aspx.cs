@@ -664,7 +664,8 @@ namespace Escolar.WebForms.EscPreCadastro
 
                                 catch (Exception ex)
                                 {
-                                    tnprodata.Rollback();
+                                    if (tnprodata != null)
+                                        tnprodata.Rollback();
                                     throw new Exception(ex.Message);
                                 }
 
@@ -683,7 +684,8 @@ namespace Escolar.WebForms.EscPreCadastro
                         }
                         catch (Exception ex)
                         {
-                            tn.Rollback();
+                            if (tn != null)
+                                tn.Rollback();
                             throw new Exception(ex.Message);
                         }
                         finally

@@ -70,7 +70,7 @@ namespace Configuracoes.Classes.PessoaTelefone
                 var drTelefone = dtTelefone.NewPESSOATELEFONERow();
 
                 drTelefone.IDPESSOA = idPessoa;
-                drTelefone.IDPESSOATELEFONE = 1;
+                drTelefone.IDPESSOATELEFONE = idPessoaTelefone;
                 drTelefone.TELEFONE = telefone;
                 drTelefone.TIPO = tipo;
                 drTelefone.SITUACAO = situacao;

@@ -87,10 +87,11 @@ namespace Utils.Classes
             return MontaUrl(url, acao, parametros);
         }
 
-        // Pages of the other modules (/ControleAcesso/..., /Configuracoes/...) are served by this same application under that path.
+        // Pages of the other modules (/ControleAcesso/..., /Configuracoes/...) are served by this same application under that path
+        // (below the application root, as Redirecionar puts it).
         public static string RedirecionarOutroModulo(string pagina, AcoesPagina acao, Hashtable parametros)
         {
-            return MontaUrl(pagina, acao, parametros);
+            return Redirecionar(pagina, acao, parametros);
         }
 
         private static string MontaUrl(string url, AcoesPagina acao, Hashtable parametros)

@@ -88,7 +88,7 @@ namespace Utils.Classes
         }
 
         // Writes each changed row by its state (deleted, then modified, then added). gerarChave = false writes added rows with
-        // the keys they carry; true gives a new key to those whose last key column is null or <= 0.
+        // the keys they carry; true gives a new key to those whose last key column is null or <= 0 (also put in the row).
         public static void Gravar(DataTable tabela, DbConnection conexao, DbTransaction transacao, bool gerarChave)
         {
             if (tabela == null) return;
@@ -109,6 +109,9 @@ namespace Utils.Classes
                     }
                     DataColumn[] chave;
                     Executar(tabela, valores, originais, acoes[i], conexao, transacao, gerarChave, out chave);
+                    if (ordem[i] == DataRowState.Added)
+                        foreach (DataColumn c in chave)
+                            if (!c.ReadOnly && !Igual(linha[c], valores[c.ColumnName])) linha[c] = valores[c.ColumnName];
                 }
         }
 

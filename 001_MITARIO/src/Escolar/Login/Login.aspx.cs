@@ -292,7 +292,8 @@ namespace Escolar.Login
 
         protected void btnGeraPostBack_Click(object sender, EventArgs e)
         {
-            if (this.HiddenIdLocal.Value != String.Empty)
+            // Só o usuário logado sem instituição própria (TipoAcesso "1", posto em btnLogar_Click) escolhe a instituição aqui.
+            if (this.HiddenIdLocal.Value != String.Empty && Convert.ToString(Session["TipoAcesso"]) == "1")
             {
                 SessionsRep.AddSession(this.Page, Sessoes.IdLocalEsc_Logado, Convert.ToInt32(this.HiddenIdLocal.Value));
                 SessionsRep.AddSession(this.Page, Sessoes.NomeLocalEsc_Logado, this.HiddenRazaoSocial.Value);
@@ -312,7 +313,7 @@ namespace Escolar.Login
                 var fileInfo = new FileInfo(AppDomain.CurrentDomain.BaseDirectory + arquivo);
                 Response.Clear();
                 Response.AddHeader("Content-Disposition", "attachment; filename=" + fileInfo.Name);
-                Response.AddHeader("Content-Lenght", fileInfo.Length.ToString());
+                Response.AddHeader("Content-Length", fileInfo.Length.ToString());
                 Response.ContentType = "application/octet-stream";
                 Response.WriteFile(fileInfo.FullName);
                 Response.End();

@@ -383,7 +383,8 @@ namespace Escolar.WebForms.EscTurma
                                     else LinhaTurma.SetOBSERVACAONull();
                                     LinhaTurma.IDUSUARIO = IdUsuarioLogado;
 
-                                    LinhaHorario = Classe.GetEscTurmaHor(codigo)[0];
+                                    DsESCTURMA.ESCTURMAHORDataTable horarios = Classe.GetEscTurmaHor(codigo);
+                                    LinhaHorario = horarios.Rows.Count > 0 ? horarios[0] : horarios.NewESCTURMAHORRow();
                                 }
 
                                 codigo = Classe.Gravar(LinhaTurma, Utilitarios.GetAcao(), conn, transaction, IdEmpresaLogada, IdUsuarioLogado, "CF", Page.Request.UserHostName, Page.Request.Url.ToString());
@@ -411,7 +412,7 @@ namespace Escolar.WebForms.EscTurma
                                 LinhaHorario.DOM_VES = Convert.ToDecimal(chkDOM_VES.Checked);
                                 LinhaHorario.DOM_NOT = Convert.ToDecimal(chkDOM_NOT.Checked);
 
-                                Classe.Gravar(LinhaHorario, Utilitarios.GetAcao(), conn, transaction, IdEmpresaLogada, IdUsuarioLogado, "CF", Page.Request.UserHostName, Page.Request.Url.ToString());
+                                Classe.Gravar(LinhaHorario, LinhaHorario.RowState == System.Data.DataRowState.Detached ? AcoesPagina.Incluir : Utilitarios.GetAcao(), conn, transaction, IdEmpresaLogada, IdUsuarioLogado, "CF", Page.Request.UserHostName, Page.Request.Url.ToString());
 
                                 transaction.Commit();
                             }

@@ -465,7 +465,7 @@ namespace Configuracoes.Classes.Mensagem
 
 					//Consulta na tabela passando o DataTable a ser preenchido
 					Utils.Classes.READ.Pesquisar(dt, strTabelas.ToString(), tbPesquisa, strCampos.ToString(), " IDUSUARIO ", null, ConfigurationManager.ConnectionStrings["ConnectionStringOracleProvider"].ConnectionString);
-					return dt[0];
+					return dt.Rows.Count > 0 ? dt[0] : null;
 				}
 			}
 			catch (Exception ex)

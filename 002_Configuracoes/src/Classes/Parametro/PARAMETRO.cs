@@ -14,7 +14,7 @@ namespace Configuracoes.Classes.Parametro {
             try {
                 using (DsPARAMETRO.PARAMETRODataTable w_DsPARAMETRODataTable = GetParametro(idEmpresa, SiglaModulo, idParametro, GrupoParametro, NomeParametro, Ano)) {
                     if (w_DsPARAMETRODataTable.Rows.Count > 0) {
-                        if (w_DsPARAMETRODataTable[0]["VALORPARAMETRO"] != null) {
+                        if (!w_DsPARAMETRODataTable[0].IsVALORPARAMETRONull()) {
                             return w_DsPARAMETRODataTable[0].VALORPARAMETRO;
                         } else {
                             return string.Empty;

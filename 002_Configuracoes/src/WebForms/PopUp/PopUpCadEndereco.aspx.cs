@@ -55,7 +55,8 @@ namespace Configuracoes.WebForms.PopUp
 
         private decimal idPessoaEndereco
         {
-            get { return Utilitarios.GetSession<decimal?>(Page, "idPessoaEndereco") ?? new Random().Next(1, 10000); }
+            // endereço novo: chave negativa que nenhuma linha tem (ao gravar, o banco dá a chave)
+            get { return Utilitarios.GetSession<decimal?>(Page, "idPessoaEndereco") ?? Math.Min(0m, pessoaEndereco.Compute("MIN(IDPESSOAENDERECO)", string.Empty) as decimal? ?? 0m) - 1; }
             set { Utilitarios.AddSession(this, "idPessoaEndereco", value); }
         }
 

@@ -64,7 +64,7 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
                 string[] nomeArquivo = arquivo.FileName.Replace(".txt", "").Split('_');
                 string codProvider = nomeArquivo[0];
                 string dataSistemaOrigem = nomeArquivo[1].Substring(6, 2) + "/" + nomeArquivo[1].Substring(4, 2) + "/" + nomeArquivo[1].Substring(0, 4) + " " + nomeArquivo[2].Substring(0, 2) + ":" + nomeArquivo[2].Substring(2, 2) + ":" + nomeArquivo[2].Substring(4, 2);
-                string anoLetivo = nomeArquivo[1].Substring(0, 4);
+                string anoLetivo = new Configuracoes.Classes.EscLocal.ESCLOCAL().GetEscLocal(null, null, null, null, null, null, codProvider, "1", "P.NOMEPESSOA")[0].ANOLETIVOVIGENTE.ToString();
 
                 //VALIDANDO SE O ARQUIVO JÁ FOI PROCESSADO:
                 DsESCAUDITORIAARQ.ESCAUDITORIAARQ_CONSULTADataTable dtAuditoria = new DsESCAUDITORIAARQ.ESCAUDITORIAARQ_CONSULTADataTable();
@@ -104,7 +104,7 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
                         while (linhaDetalhe != null)
                         {
                             string[] campoDetalhe = linhaDetalhe.Split(';');
-                            detalhe = linhaDetalhe.Substring(0, 1);
+                            detalhe = linhaDetalhe.Length > 0 ? linhaDetalhe.Substring(0, 1) : string.Empty;
                             if (detalhe == "D")
                             {
                                 //PROCESSAR LINHA DETALHE:
@@ -120,7 +120,8 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
                     }
                     catch
                     {
-                        tran.Rollback();
+                        if (tran != null)
+                            tran.Rollback();
                         throw;
                     }
                 }
@@ -320,6 +321,7 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
             var ocorrencia = new DataRow[] { };
             nomeAluno = nomeAluno.Replace("'", " ");
             nomeMae = nomeMae.Replace("'", " ");
+            codMatricula = codMatricula.Replace("'", "''");
 
             //1ªetapa seleciona tudo que tem a mesma matricula. caso encontre apenas 1 retorna o id dela e caso contrário, finaliza a validação se for somente 1 matricula. se estiver várias matriculas olha o nome do aluno e finaliza a validação se for somente 1:
             ocorrencia = dtMatricula.Select("CODMATRICULA = '" + codMatricula + "'");
@@ -669,13 +671,13 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
 
                     campos.ListaCampos[2].NomeCampo = "EAAD.NOMEALUNO";
                     campos.ListaCampos[2].NomeParametro = "nomeAluno";
-                    campos.ListaCampos[2].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[2].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
                     campos.ListaCampos[2].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[2].ValorPesquisa = nomeAluno;
 
                     campos.ListaCampos[3].NomeCampo = "EAAD.CODMATRICULA";
                     campos.ListaCampos[3].NomeParametro = "codmatricula";
-                    campos.ListaCampos[3].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[3].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
                     campos.ListaCampos[3].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[3].ValorPesquisa = codMatricula;
 

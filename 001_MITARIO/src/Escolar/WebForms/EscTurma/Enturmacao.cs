@@ -173,6 +173,7 @@ namespace Escolar.WebForms.EscTurma
                 if (ddlTurma.Items.Count == 2)
                 {
                     ddlTurma.SelectedIndex = 1;
+                    ddlTurma_SelectedIndexChanged(ddlTurma, EventArgs.Empty);
                 }
             }
             catch (Exception ex)

@@ -78,7 +78,8 @@ namespace Configuracoes.Classes.EscNivel
                     }
                     catch (Exception exc)
                     {
-                        objTrans.Rollback();
+                        if (objTrans != null)
+                            objTrans.Rollback();
                         throw new Exception(exc.Message);
                     }
                 }
@@ -120,7 +121,8 @@ namespace Configuracoes.Classes.EscNivel
                     }
                     catch (Exception exc)
                     {
-                        objTrans.Rollback();
+                        if (objTrans != null)
+                            objTrans.Rollback();
                         throw new Exception(exc.Message);
                     }
                 }

@@ -762,7 +762,7 @@ namespace Configuracoes.WebForms.EscLocal
 						}
 						catch
 						{
-							t.Rollback();
+							if (t != null) t.Rollback();
 							throw;
 						}
 					}

@@ -413,7 +413,8 @@ namespace Configuracoes.WebForms.EscTurma
                                 rowTurma.IDUSUARIO = IdUsuarioLogado;
 
                                 //Dados do quadro de horários da turma
-                                rowTurmaHor = eEscTurma.GetEscTurmaHor(codigo)[0];
+                                Classes.EscTurma.DsESCTURMA.ESCTURMAHORDataTable horarios = eEscTurma.GetEscTurmaHor(codigo);
+                                rowTurmaHor = horarios.Rows.Count > 0 ? horarios[0] : horarios.NewESCTURMAHORRow();
 
                             }
 
@@ -445,13 +446,13 @@ namespace Configuracoes.WebForms.EscTurma
                             rowTurmaHor.DOM_VES = Convert.ToDecimal(chkDOM_VES.Checked);
                             rowTurmaHor.DOM_NOT = Convert.ToDecimal(chkDOM_NOT.Checked);
 
-                            eEscTurma.Gravar(rowTurmaHor, Utilitarios.GetAcao(), cnn, transacao, IdEmpresaLogada, IdUsuarioLogado, SiglaModulo, Page.Request.UserHostName, Page.Request.Url.ToString());
+                            eEscTurma.Gravar(rowTurmaHor, rowTurmaHor.RowState == System.Data.DataRowState.Detached ? AcoesPagina.Incluir : Utilitarios.GetAcao(), cnn, transacao, IdEmpresaLogada, IdUsuarioLogado, SiglaModulo, Page.Request.UserHostName, Page.Request.Url.ToString());
 
                             transacao.Commit();
                         }
                         catch
                         {
-                            transacao.Rollback();
+                            if (transacao != null) transacao.Rollback();
                             throw;
                         }
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -91,6 +92,7 @@ namespace Configuracoes.WebForms.PopUp
         public void OK(int index)
         {
             string script = string.Empty;
+            string funcao = Regex.IsMatch(this.funcaoRetorno ?? string.Empty, @"^[A-Za-z0-9_$.]*$") ? this.funcaoRetorno : string.Empty;
             if (index != -1)
             {
                 script += @"
@@ -100,7 +102,7 @@ namespace Configuracoes.WebForms.PopUp
                     anoletivo: '" + HttpUtility.JavaScriptStringEncode(this.grdConsulta.GetDataRow(this.grdConsulta.FocusedRowIndex)["ANOLETIVOVIGENTE"].ToString()) + @"',
                     text: '" + HttpUtility.JavaScriptStringEncode(this.grdConsulta.GetDataRow(this.grdConsulta.FocusedRowIndex)["NOMEPESSOA"].ToString()) + @"'}; 
                 window.parent.popUp.Hide();
-                eval('window.parent." + this.funcaoRetorno + "(this, retorno);');\r\n                }; \r\n                Retorno();";
+                eval('window.parent." + funcao + "(this, retorno);');\r\n                }; \r\n                Retorno();";
             }
             else
             {
@@ -108,7 +110,7 @@ namespace Configuracoes.WebForms.PopUp
                 function Retorno() 
                 {  
                 window.parent.popUp.Hide();
-                eval('window.parent." + this.funcaoRetorno + "(this, null);');\r\n                }; \r\n                Retorno();";
+                eval('window.parent." + funcao + "(this, null);');\r\n                }; \r\n                Retorno();";
             }
             ScriptManager.RegisterStartupScript(this, base.GetType(), "Retorno_" + this.ClientID, script, true);
         }

@@ -212,8 +212,8 @@ namespace Configuracoes.WebForms.Mensagem
             string msg = Utilitarios.ValidaPreenchimento(Page);
 
             ///tratamento para verificar se o htmleditor.Html deve ser preenchido
-            if (heMensagem.Html == string.Empty) { msg += msg != string.Empty ? "/n - O campo Memsagem deve ser preenchido!" : " - O campo Memsagem deve ser preenchido!"; }
-            if (rbRecorrente.SelectedValue == "1" && txtRecorrenteDia.Text == string.Empty) { msg += msg != string.Empty ? "/n - O campo Recorrente Dia deve ser preenchido!" : " - O campo Recorrente Dia deve ser preenchido!"; }
+            if (heMensagem.Html == string.Empty) { msg += msg != string.Empty ? "\\n - O campo Memsagem deve ser preenchido!" : " - O campo Memsagem deve ser preenchido!"; }
+            if (rbRecorrente.SelectedValue == "1" && txtRecorrenteDia.Text == string.Empty) { msg += msg != string.Empty ? "\\n - O campo Recorrente Dia deve ser preenchido!" : " - O campo Recorrente Dia deve ser preenchido!"; }
 
             if (msg == string.Empty)
             {
@@ -237,7 +237,7 @@ namespace Configuracoes.WebForms.Mensagem
                         row.MENSAGEM = heMensagem.Html;
                         row.DATAEXIBICAOINI = DateTime.Parse(txtDataexibicaoIni.Text);
                         if (txtDataExibicaoFin.Text != string.Empty) { row.DATAEXIBICAOFIN = DateTime.Parse(txtDataExibicaoFin.Text); }
-                        else { row.IsDATAEXIBICAOFINNull(); }
+                        else { row.SetDATAEXIBICAOFINNull(); }
                         row.EXIBIRPOPUP = Convert.ToInt16(rbExibirPopUp.SelectedValue);
                         if (ddlModulo.SelectedValue != string.Empty) { row.IDMODULO = Convert.ToInt32(ddlModulo.SelectedValue); }
                         else { row.SetIDMODULONull(); }

@@ -169,6 +169,9 @@ namespace Escolar.WebForms.EscLocal
 
                     //carrega municipio e estado
                     CarregaMunicipio(drPESSOAENDERECO.IDPAIS, drPESSOAENDERECO.UF);
+                    //o endereço é salvo com o país e a UF da lista de municípios carregada
+                    idPaisPadrao = drPESSOAENDERECO.IDPAIS.ToString();
+                    UFPadrao = drPESSOAENDERECO.UF;
                     ListItem selection = ddlMunicipio.Items.FindByValue(drPESSOAENDERECO.IDMUNICIPIO.ToString());
                     if (selection != null)
                     {

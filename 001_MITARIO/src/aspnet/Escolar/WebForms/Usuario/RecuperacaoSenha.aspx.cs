@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data;
 using System.Net.Mail;
 using System.Text;
+using System.Web;
 using System.Web.Security;
 using System.Web.UI;
 using ControleAcesso.Classes.Empresa;
@@ -20,11 +21,24 @@ namespace Escolar.WebForms.Senha
         {
             ((Library.MasterPages.PopUp)this.Master).Titulo = "Esqueceu sua Senha ? Enviaremos uma nova senha para seu email.";
             txtLogin.Focus();
+
+            // O link enviado no email confirma a nova senha
+            if (!IsPostBack && Request.QueryString["Confirma"] != null)
+            {
+                ConfirmarSenha(Request.QueryString["Confirma"]);
+            }
         }
 
         protected void btnEnviar_Click(object sender, EventArgs e)
         {
-            Enviar();
+            try
+            {
+                Enviar();
+            }
+            catch (Exception ex)
+            {
+                Utilitarios.Alerta(txtLogin, Utilitarios.MensagemErro(ex));
+            }
         }
 
         protected void btnFechar_Click(object sender, EventArgs e)
@@ -86,7 +100,7 @@ namespace Escolar.WebForms.Senha
                                             return;
                                         }
 
-                                        // GERA NOVA SENHA, ENVIA EMAIL PARA O USUÁRIO E ALTERA A SENHA
+                                        // GERA NOVA SENHA E ENVIA EMAIL PARA O USUÁRIO, QUE A CONFIRMA PELO LINK DO EMAIL
                                         EnviarEmailUsuario(dataTable[0].IDUSUARIO.ToString(), dataTable[0].LOGIN, usuario.GerarSenha(), dataTable[0].EMAIL, strEmailRemetente, strEmailNomeRemetente, strEmailSMTP, strEmailUsuarioAut, strEmailSenhaAut, dataTable[0].NOMECOMPLETO, decIDEmpresaLogado.ToString(), decIDUsuarioLogado.ToString());
                                         Utilitarios.Alerta(txtLogin, "A nova senha foi enviada para o email " + dataTable[0].EMAIL);
                                     }
@@ -154,6 +168,7 @@ namespace Escolar.WebForms.Senha
             try
             {
                 string strAssunto = "Exemplo - Login e Senha de Acesso ao Sistema VT Manager";
+                string confirma = Guid.NewGuid().ToString("N");
 
                 StringBuilder bodyEmail = new StringBuilder();
                 bodyEmail.Append(nomeUsuario);
@@ -164,6 +179,8 @@ namespace Escolar.WebForms.Senha
                 bodyEmail.Append(Environment.NewLine);
                 bodyEmail.Append("Nova Senha: " + novaSenha);
                 bodyEmail.Append(Environment.NewLine);
+                bodyEmail.Append("A nova senha só passa a valer depois de confirmada neste link: " + Request.Url.GetLeftPart(UriPartial.Path) + "?Confirma=" + confirma);
+                bodyEmail.Append(Environment.NewLine);
                 bodyEmail.Append(Environment.NewLine);
 
                 bodyEmail.Append("Atenciosamente,");
@@ -171,17 +188,40 @@ namespace Escolar.WebForms.Senha
                 bodyEmail.Append(Environment.NewLine);
                 bodyEmail.Append(emailNomeRemetente);
 
+                // A SENHA DO USUARIO SÓ É ALTERADA QUANDO O LINK FOR ABERTO (ConfirmarSenha)
+                HttpRuntime.Cache.Insert("RecuperacaoSenha" + confirma, new string[] { idUsuario, FormsAuthentication.HashPasswordForStoringInConfigFile(novaSenha, "md5"), idEmpresaLogado, idUsuarioLogado },
+                    null, DateTime.Now.AddDays(1), System.Web.Caching.Cache.NoSlidingExpiration);
+
                 EmailHelper email = new EmailHelper(emailRemetente, emailNomeRemetente, emailUsuario, null, strAssunto, bodyEmail.ToString(), false, MailPriority.Normal, emailSMTP, emailUsuarioAut, emailSenhaAut, 587, false, null);
                 email.EnviarEmail();
-
-                // ALTERA SENHA DO USUARIO
-                new USUARIO().AlteraSenhaUsuario(idUsuario, FormsAuthentication.HashPasswordForStoringInConfigFile(novaSenha, "md5"), 1, idEmpresaLogado, idUsuarioLogado, "CA", this.Page.Request.UserHostName, this.Page.Request.Url.ToString());
             }
             catch (Exception ex)
             {
                 throw new System.Exception(ex.Message);
             }
 
+        }
+
+        // ALTERA A SENHA DO USUARIO PEDIDA EM EnviarEmailUsuario, QUANDO O LINK DO EMAIL É ABERTO
+        private void ConfirmarSenha(string confirma)
+        {
+            string[] pedido = (string[])HttpRuntime.Cache["RecuperacaoSenha" + confirma];
+            if (pedido == null)
+            {
+                Utilitarios.Alerta(txtLogin, "O link de confirmação da nova senha é inválido ou já foi usado.");
+                return;
+            }
+
+            try
+            {
+                new USUARIO().AlteraSenhaUsuario(pedido[0], pedido[1], 1, pedido[2], pedido[3], "CA", this.Page.Request.UserHostName, this.Page.Request.Url.ToString());
+                HttpRuntime.Cache.Remove("RecuperacaoSenha" + confirma);
+                Utilitarios.Alerta(txtLogin, "A nova senha foi confirmada e já pode ser usada no login.");
+            }
+            catch (Exception ex)
+            {
+                Utilitarios.Alerta(txtLogin, Utilitarios.MensagemErro(ex));
+            }
         }
 
 

@@ -34,7 +34,8 @@ namespace Configuracoes.WebForms.PopUp
                 }
                 else
                 {
-                    return new Random().Next(1, 10000);
+                    // endereço novo: chave negativa que nenhuma linha tem (ao gravar, o banco dá a chave)
+                    return Math.Min(0m, this.pessoaEnderecoEletronico.Compute("MIN(IDPESSOAENDERECOELETRONICO)", string.Empty) as decimal? ?? 0m) - 1;
                 }
             }
             set { Utilitarios.AddSession(this, "idPessoaEnderecoEletronico", value); }

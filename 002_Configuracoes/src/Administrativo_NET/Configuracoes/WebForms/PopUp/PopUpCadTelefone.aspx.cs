@@ -37,7 +37,8 @@ namespace Configuracoes.WebForms.PopUp
                 }
                 else
                 {
-                    return new Random().Next(1, 10000);
+                    // telefone novo: chave negativa que nenhuma linha tem (ao gravar, o banco dá a chave)
+                    return Math.Min(0m, this.pessoaTelefone.Compute("MIN(IDPESSOATELEFONE)", string.Empty) as decimal? ?? 0m) - 1;
                 }
             }
             set { Utilitarios.AddSession<decimal?>(this, "idPessoaTelefone", value); }

@@ -484,7 +484,8 @@ namespace Configuracoes.WebForms.Mensagem
                 }
                 catch (Exception exc)
                 {
-                    trans.Rollback();
+                    if (trans != null)
+                        trans.Rollback();
                     Utilitarios.Alerta(txtNome, Utilitarios.MensagemErro(exc));
                     return;
                 }

@@ -513,6 +513,7 @@ namespace Configuracoes.WebForms.Parametro
         {
             CarregaUF();
             CarregaPais("1");
+            Parametros = new DsPARAMETRO.PARAMETRODataTable();
             Utilitarios.PreparaInclusao(Page);
         }
 
@@ -558,7 +559,7 @@ namespace Configuracoes.WebForms.Parametro
                 {
                     // Alteração
 
-                    if (!par[0]["VALORPARAMETRO"].ToString().Equals(ObtemValorObjeto(nomeparametro)))
+                    if (ObtemValorObjeto(nomeparametro) != null && !par[0]["VALORPARAMETRO"].ToString().Equals(ObtemValorObjeto(nomeparametro)))
                     {
                        
                         par[0]["VALORPARAMETRO"] = ObtemValorObjeto(nomeparametro);                        

@@ -467,9 +467,9 @@ namespace Configuracoes.WebForms.MensagemGrupo
         {
             string retorno = Utils.Classes.Utilitarios.ValidaPreenchimento(this.Page);
 
-            if (destinatario == null || destinatario.Rows.Count <=0)
+            if (destinatario == null || destinatario.Select().Length <=0)
             {
-                retorno = (retorno == string.Empty) ? " - O Grupo deve ter pelo menos um destinatário adicionado!" : retorno + "/n - O Grupo deve ter pelo menos um destinatário adicionado!";
+                retorno = (retorno == string.Empty) ? " - O Grupo deve ter pelo menos um destinatário adicionado!" : retorno + "\\n - O Grupo deve ter pelo menos um destinatário adicionado!";
             }
 
             if (retorno == string.Empty)
