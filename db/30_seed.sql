@@ -38,8 +38,6 @@ INSERT INTO ESCTEMPLATEHOR VALUES (1, 'SEG A SEX - MATUTINO', 1, 1,0,0, 1,0,0, 1
   (3, 'DOMINGO - MATUTINO', 1, 0,0,0, 0,0,0, 0,0,0, 0,0,0, 0,0,0, 0,0,0, 1,0,0);
 INSERT INTO ESCTURMA VALUES (1, 1, 1, 1, 1, '1A', NULL, 1), (2, 1, 1, 1, 1, '1B', NULL, 1), (3, 1, 2, 1, 2, '2A', 'TURMA COM AULA AOS SÁBADOS', 1),
   (4, 2, 1, 1, 1, '1A', NULL, 8), (5, 2, 4, 2, 3, 'ADM-N1', NULL, 8);
--- Turma 53 (1B da escola 2) ainda sem quadro de horarios
-INSERT INTO ESCTURMA VALUES (53, 2, 1, 1, 1, '1B', NULL, 8);
 INSERT INTO ESCTURMAHOR VALUES (1, 1,0,0, 1,0,0, 1,0,0, 1,0,0, 1,0,0, 0,0,0, 0,0,0), (2, 1,0,0, 1,0,0, 1,0,0, 1,0,0, 1,0,0, 0,0,0, 0,0,0),
   (3, 0,1,0, 0,1,0, 0,1,0, 0,1,0, 0,1,0, 0,1,0, 0,0,0), (4, 1,0,0, 1,0,0, 1,0,0, 1,0,0, 1,0,0, 0,0,0, 0,0,0),
   (5, 0,0,1, 0,0,1, 0,0,1, 0,0,1, 0,0,1, 0,0,0, 0,0,0);

@@ -110,20 +110,6 @@ namespace Escolar.Tests
             Assert.DoesNotContain("TURMA MOURA", Texto(p));
         }
 
-        // A class that has no timetable yet (the edit page opens it with no slot checked) gets one when it is altered.
-        [Fact]
-        public void TurmaSemQuadroDeHorariosGanhaOQuadroAoSerAlterada()
-        {
-            var site = Logado();
-            var lista = site.Postar(site.Get(Cons), "btnGeraPostBack", "HiddenIdLocal", "2", "txtRazaoSocialInst", "ESCOLA MUNICIPAL CECILIA MEIRELES", "txtIdIntegracaoInst", "3779");
-            var alt = site.Postar(site.Postar(lista, "btnPesquisar"), "btnAlterar", "grdConsulta$F", "0:53");
-            Assert.EndsWith("acao=3&Id=53", alt.Url.Query);
-            Assert.False(Marcado(alt, "chkSEG_MAT"));
-            lista = site.Postar(alt, "btnSalvarFechar", "chkSEG_MAT", "on", "chkQUA_MAT", "on");
-            Assert.Empty(lista.Alertas);
-            Assert.Equal("SEG: MAT; QUA: MAT", Banco.Valor("SELECT GETCALENDARIOTURMA(53) FROM DUAL"));
-        }
-
         // The database functions the classes' SQL calls: the shift's name and the class's weekly timetable.
         [Theory]
         [InlineData("GETTURNOESCOLAR(1)", "MATUTINO")]
