@@ -46,11 +46,17 @@ namespace Utils.Classes
             string retorno = TabelasJuntas.TryGetValue(tabela.TableName, out juntas)
                 ? GravarJuntas(tabela, juntas, valores, originais, acao, conexao, transacao, out chave)
                 : Executar(tabela, valores, originais, acao, conexao, transacao, true, out chave);
+            if (!excluida) PoeChave(linha, chave, valores);
+            return retorno;
+        }
+
+        // Puts the key values written (a generated one included) in the row.
+        private static void PoeChave(DataRow linha, DataColumn[] chave, Dictionary<string, object> valores)
+        {
             object novo;
             foreach (DataColumn c in chave)
-                if (!excluida && !c.ReadOnly && valores.TryGetValue(c.ColumnName, out novo) && !Igual(linha[c], novo))
+                if (!c.ReadOnly && valores.TryGetValue(c.ColumnName, out novo) && !Igual(linha[c], novo))
                     linha[c] = novo;
-            return retorno;
         }
 
         // Typed tables whose row also carries the columns of the tables it joins by their key (ESCLOCAL: PESSOA + PESSOAJURIDICA).
@@ -109,9 +115,7 @@ namespace Utils.Classes
                     }
                     DataColumn[] chave;
                     Executar(tabela, valores, originais, acoes[i], conexao, transacao, gerarChave, out chave);
-                    if (ordem[i] == DataRowState.Added)
-                        foreach (DataColumn c in chave)
-                            if (!c.ReadOnly && !Igual(linha[c], valores[c.ColumnName])) linha[c] = valores[c.ColumnName];
+                    if (ordem[i] == DataRowState.Added) PoeChave(linha, chave, valores);
                 }
         }
 
