@@ -583,32 +583,32 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
 
                     campos.ListaCampos[0].NomeCampo = "EAA.IDAUDITORIA";
                     campos.ListaCampos[0].NomeParametro = "idAuditoria";
-                    campos.ListaCampos[0].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
-                    campos.ListaCampos[0].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[0].ValorPesquisa = idAuditoria;
 
                     campos.ListaCampos[1].NomeCampo = "EAA.ANOLETIVO";
                     campos.ListaCampos[1].NomeParametro = "anoLetivo";
-                    campos.ListaCampos[1].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[1].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[1].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[1].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[1].ValorPesquisa = anoLetivo;
 
                     campos.ListaCampos[2].NomeCampo = "EAA.IDLOCAL";
                     campos.ListaCampos[2].NomeParametro = "idLocal";
-                    campos.ListaCampos[2].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
-                    campos.ListaCampos[2].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[2].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[2].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[2].ValorPesquisa = idLocal;
 
                     campos.ListaCampos[3].NomeCampo = "EAA.IDINTEGRACAOPROVIDER";
                     campos.ListaCampos[3].NomeParametro = "codProvider";
-                    campos.ListaCampos[3].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
-                    campos.ListaCampos[3].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[3].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[3].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[3].ValorPesquisa = codProvider;
 
                     campos.ListaCampos[4].NomeCampo = "P.NOMEPESSOA";
                     campos.ListaCampos[4].NomeParametro = "nomeInstituicao";
-                    campos.ListaCampos[4].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[4].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqComeca;
+                    campos.ListaCampos[4].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[4].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqComeca;
                     campos.ListaCampos[4].ValorPesquisa = nomeInstituicao;
 
                     //campos para tabelas:
@@ -659,32 +659,32 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
 
                     campos.ListaCampos[0].NomeCampo = "EAAD.IDAUDITORIA";
                     campos.ListaCampos[0].NomeParametro = "idAuditoria";
-                    campos.ListaCampos[0].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
-                    campos.ListaCampos[0].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[0].ValorPesquisa = idAuditoria;
 
                     campos.ListaCampos[1].NomeCampo = "EAAD.IDLINHADET";
                     campos.ListaCampos[1].NomeParametro = "numeroLinha";
-                    campos.ListaCampos[1].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[1].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[1].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[1].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[1].ValorPesquisa = numeroLinha;
 
                     campos.ListaCampos[2].NomeCampo = "EAAD.NOMEALUNO";
                     campos.ListaCampos[2].NomeParametro = "nomeAluno";
-                    campos.ListaCampos[2].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[2].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[2].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[2].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[2].ValorPesquisa = nomeAluno;
 
                     campos.ListaCampos[3].NomeCampo = "EAAD.CODMATRICULA";
                     campos.ListaCampos[3].NomeParametro = "codmatricula";
-                    campos.ListaCampos[3].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[3].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[3].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[3].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[3].ValorPesquisa = codMatricula;
 
                     campos.ListaCampos[4].NomeCampo = "EAAD.STATUS";
                     campos.ListaCampos[4].NomeParametro = "situacao";
-                    campos.ListaCampos[4].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[4].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqComeca;
+                    campos.ListaCampos[4].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[4].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqComeca;
                     campos.ListaCampos[4].ValorPesquisa = situacao;
 
                     //campos para tabelas:
@@ -725,38 +725,38 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
 
                     campos.ListaCampos[0].NomeCampo = "EM.CODMATRICULA";
                     campos.ListaCampos[0].NomeParametro = "codMatricula";
-                    campos.ListaCampos[0].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[0].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[0].ValorPesquisa = codMatricula;
 
                     campos.ListaCampos[1].NomeCampo = "EL.IDINTEGRACAO";
                     campos.ListaCampos[1].NomeParametro = "codProvider";
-                    campos.ListaCampos[1].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
-                    campos.ListaCampos[1].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[1].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[1].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[1].ValorPesquisa = codProvider;
 
                     campos.ListaCampos[2].NomeCampo = "EM.ANOLETIVO";
                     campos.ListaCampos[2].NomeParametro = "anoLetivo";
-                    campos.ListaCampos[2].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
-                    campos.ListaCampos[2].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[2].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[2].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[2].ValorPesquisa = anoLetivo;
 
                     campos.ListaCampos[3].NomeCampo = "P.NOMEPESSOA";
                     campos.ListaCampos[3].NomeParametro = "nomeAluno";
-                    campos.ListaCampos[3].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[3].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[3].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[3].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[3].ValorPesquisa = nomeAluno;
 
                     campos.ListaCampos[4].NomeCampo = "PF.NOMEMAE";
                     campos.ListaCampos[4].NomeParametro = "nomeMae";
-                    campos.ListaCampos[4].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
-                    campos.ListaCampos[4].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[4].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoChar;
+                    campos.ListaCampos[4].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[4].ValorPesquisa = nomeMae;
 
                     campos.ListaCampos[5].NomeCampo = "PF.DATANASCIMENTO";
                     campos.ListaCampos[5].NomeParametro = "dataNascimento";
-                    campos.ListaCampos[5].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoData;
-                    campos.ListaCampos[5].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[5].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoData;
+                    campos.ListaCampos[5].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[5].ValorPesquisa = dataNascimento;
 
                     //campos para tabelas:
@@ -802,14 +802,14 @@ namespace Escolar.Classes.EscAuditoriaSelrinor
 
                     campos.ListaCampos[0].NomeCampo = "EL.IDINTEGRACAO";
                     campos.ListaCampos[0].NomeParametro = "codProvider";
-                    campos.ListaCampos[0].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
-                    campos.ListaCampos[0].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[0].ValorPesquisa = codProvider;
 
                     campos.ListaCampos[1].NomeCampo = "EM.ANOLETIVO";
                     campos.ListaCampos[1].NomeParametro = "anoLetivo";
-                    campos.ListaCampos[1].TipoCampo = (Utils.Classes.READ.DomTipoCampo)Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
-                    campos.ListaCampos[1].TipoPesquisa = (Utils.Classes.READ.DomTipoPesq)Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
+                    campos.ListaCampos[1].TipoCampo = Utils.Classes.READ.DomTipoCampo.CampoTipoInteiro;
+                    campos.ListaCampos[1].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.CampoPesqIgual;
                     campos.ListaCampos[1].ValorPesquisa = anoLetivo;
 
                     //campos para tabelas:

@@ -29,7 +29,7 @@ namespace Escolar.Classes.EscPreCadastro
                     #endregion
                     PARAMETRO PARAMETRO = new PARAMETRO();
                     string listaFiltroMunicipio = " IDMUNICIPIO IN (" + PARAMETRO.GetValorParametro("3", "ES", null, "VTMANAGER", "LISTACODMUNRESPRECAD", null) + " ) ";
-                    READ.Pesquisar(dt, "MUNICIPIO M LEFT JOIN PAIS P ON M.IDPAIS = P.IDPAIS", campos, "M.IDMUNICIPIO, M.NOME, M.IDPAIS, M.UF, M.SITUACAO, M.CEP, P.NOME AS NOMEPAIS", "M.NOME", listaFiltroMunicipio.ToString(), ConfigurationManager.ConnectionStrings["ConnectionString"].ConnectionString);
+                    READ.Pesquisar(dt, "MUNICIPIO M LEFT JOIN PAIS P ON M.IDPAIS = P.IDPAIS", campos, "M.IDMUNICIPIO, M.NOME, M.IDPAIS, M.UF, M.SITUACAO, M.CEP, P.NOME AS NOMEPAIS", "M.NOME", listaFiltroMunicipio, ConfigurationManager.ConnectionStrings["ConnectionString"].ConnectionString);
                     return dt;
                 }
             }

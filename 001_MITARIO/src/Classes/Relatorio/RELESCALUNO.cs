@@ -10,55 +10,55 @@ namespace Escolar.Classes.Relatorio
             {
                 using (DsRELESCALUNO.RELESCALUNODataTable dt = new DsRELESCALUNO.RELESCALUNODataTable())
                 {
-                    Utils.Classes.READ.CamposPesq2 pv = new Utils.Classes.READ.CamposPesq2(8);
-                    pv.ListaCampos[0].NomeCampo = "EL.IDLOCAL";
-                    pv.ListaCampos[0].NomeParametro = "idlocal";
-                    pv.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
-                    pv.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
-                    pv.ListaCampos[0].ValorPesquisa = idLocal;
+                    Utils.Classes.READ.CamposPesq2 campos = new Utils.Classes.READ.CamposPesq2(8);
+                    campos.ListaCampos[0].NomeCampo = "EL.IDLOCAL";
+                    campos.ListaCampos[0].NomeParametro = "idlocal";
+                    campos.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
+                    campos.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
+                    campos.ListaCampos[0].ValorPesquisa = idLocal;
 
-                    pv.ListaCampos[1].NomeCampo = "EN.IDNIVEL";
-                    pv.ListaCampos[1].NomeParametro = "idnivel";
-                    pv.ListaCampos[1].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
-                    pv.ListaCampos[1].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
-                    pv.ListaCampos[1].ValorPesquisa = idNivel;
+                    campos.ListaCampos[1].NomeCampo = "EN.IDNIVEL";
+                    campos.ListaCampos[1].NomeParametro = "idnivel";
+                    campos.ListaCampos[1].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
+                    campos.ListaCampos[1].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
+                    campos.ListaCampos[1].ValorPesquisa = idNivel;
 
-                    pv.ListaCampos[2].NomeCampo = "ET.IDSERIE";
-                    pv.ListaCampos[2].NomeParametro = "idserie";
-                    pv.ListaCampos[2].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
-                    pv.ListaCampos[2].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
-                    pv.ListaCampos[2].ValorPesquisa = idSerie;
+                    campos.ListaCampos[2].NomeCampo = "ET.IDSERIE";
+                    campos.ListaCampos[2].NomeParametro = "idserie";
+                    campos.ListaCampos[2].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
+                    campos.ListaCampos[2].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
+                    campos.ListaCampos[2].ValorPesquisa = idSerie;
 
-                    pv.ListaCampos[3].NomeCampo = "ET.IDMODAlidade";
-                    pv.ListaCampos[3].NomeParametro = "idmodalidade";
-                    pv.ListaCampos[3].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
-                    pv.ListaCampos[3].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
-                    pv.ListaCampos[3].ValorPesquisa = idModalidade;
+                    campos.ListaCampos[3].NomeCampo = "ET.IDMODAlidade";
+                    campos.ListaCampos[3].NomeParametro = "idmodalidade";
+                    campos.ListaCampos[3].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
+                    campos.ListaCampos[3].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
+                    campos.ListaCampos[3].ValorPesquisa = idModalidade;
 
-                    pv.ListaCampos[4].NomeCampo = "ET.IDTURNO";
-                    pv.ListaCampos[4].NomeParametro = "idturno";
-                    pv.ListaCampos[4].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
-                    pv.ListaCampos[4].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
-                    pv.ListaCampos[4].ValorPesquisa = idTurno;
+                    campos.ListaCampos[4].NomeCampo = "ET.IDTURNO";
+                    campos.ListaCampos[4].NomeParametro = "idturno";
+                    campos.ListaCampos[4].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
+                    campos.ListaCampos[4].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
+                    campos.ListaCampos[4].ValorPesquisa = idTurno;
 
-                    pv.ListaCampos[5].NomeCampo = "ET.IDTURMA";
-                    pv.ListaCampos[5].NomeParametro = "idturma";
-                    pv.ListaCampos[5].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
-                    pv.ListaCampos[5].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
-                    pv.ListaCampos[5].ValorPesquisa = idTurma;
+                    campos.ListaCampos[5].NomeCampo = "ET.IDTURMA";
+                    campos.ListaCampos[5].NomeParametro = "idturma";
+                    campos.ListaCampos[5].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
+                    campos.ListaCampos[5].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
+                    campos.ListaCampos[5].ValorPesquisa = idTurma;
 
-                    pv.ListaCampos[6].NomeCampo = "EM.ANOLETIVO";
-                    pv.ListaCampos[6].NomeParametro = "anoletivo";
-                    pv.ListaCampos[6].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
-                    pv.ListaCampos[6].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
-                    pv.ListaCampos[6].ValorPesquisa = anoLetivo;
+                    campos.ListaCampos[6].NomeCampo = "EM.ANOLETIVO";
+                    campos.ListaCampos[6].NomeParametro = "anoletivo";
+                    campos.ListaCampos[6].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
+                    campos.ListaCampos[6].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
+                    campos.ListaCampos[6].ValorPesquisa = anoLetivo;
 
-                    pv.ListaCampos[7].NomeCampo = "TRUNC(EM.DATAHORAGERACAO)";
-                    pv.ListaCampos[7].NomeParametro = "datageracao";
-                    pv.ListaCampos[7].TipoCampo = Utils.Classes.READ.DomTipoCampo.Date;
-                    pv.ListaCampos[7].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Entre;
-                    pv.ListaCampos[7].ValorPesquisa = dataIni;
-                    pv.ListaCampos[7].ValorPesquisaFinal = dataFim;
+                    campos.ListaCampos[7].NomeCampo = "TRUNC(EM.DATAHORAGERACAO)";
+                    campos.ListaCampos[7].NomeParametro = "datageracao";
+                    campos.ListaCampos[7].TipoCampo = Utils.Classes.READ.DomTipoCampo.Date;
+                    campos.ListaCampos[7].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Entre;
+                    campos.ListaCampos[7].ValorPesquisa = dataIni;
+                    campos.ListaCampos[7].ValorPesquisaFinal = dataFim;
 
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
                     sb.AppendLine("EM.IDMATRICULA, ");
@@ -105,7 +105,7 @@ namespace Escolar.Classes.Relatorio
                     from.AppendLine("INNER JOIN ESCLOCAL EL ON ET.IDLOCAL = EL.IDLOCAL ");
                     from.AppendLine("INNER JOIN PESSOA PL ON EL.IDPESSOA = PL.IDPESSOA ");
 
-                    Utils.Classes.READ.Pesquisar(dt, from.ToString(), pv, sb.ToString(), "PL.NOMEPESSOA, EN.IDNIVEL, ET.IDSERIE, ET.IDMODALIDADE, ET.IDTURNO, ET.CODTURMA, P.NOMEPESSOA", null,
+                    Utils.Classes.READ.Pesquisar(dt, from.ToString(), campos, sb.ToString(), "PL.NOMEPESSOA, EN.IDNIVEL, ET.IDSERIE, ET.IDMODALIDADE, ET.IDTURNO, ET.CODTURMA, P.NOMEPESSOA", null,
                                                  System.Configuration.ConfigurationManager.ConnectionStrings["ConnectionStringOracleProvider"].ConnectionString);
                     return dt;
                 }
@@ -122,13 +122,13 @@ namespace Escolar.Classes.Relatorio
             {
                 using (DsRELESCALUNO.RELESCALUNODataTable dt = new DsRELESCALUNO.RELESCALUNODataTable())
                 {
-                    Utils.Classes.READ.CamposPesq2 pv = new Utils.Classes.READ.CamposPesq2(1);
+                    Utils.Classes.READ.CamposPesq2 campos = new Utils.Classes.READ.CamposPesq2(1);
 
-                    pv.ListaCampos[0].NomeCampo = "EL.IDLOCAL";
-                    pv.ListaCampos[0].NomeParametro = "idlocal";
-                    pv.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
-                    pv.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
-                    pv.ListaCampos[0].ValorPesquisa = idLocal;
+                    campos.ListaCampos[0].NomeCampo = "EL.IDLOCAL";
+                    campos.ListaCampos[0].NomeParametro = "idlocal";
+                    campos.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.Number;
+                    campos.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.Igual;
+                    campos.ListaCampos[0].ValorPesquisa = idLocal;
 
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
                     System.Text.StringBuilder from = new System.Text.StringBuilder();
@@ -159,7 +159,7 @@ namespace Escolar.Classes.Relatorio
                     from.AppendLine("INNER JOIN ESCLOCAL EL ON EAC.IDLOCAL = EL.IDLOCAL ");
                     from.AppendLine("INNER JOIN PESSOA PL ON EL.IDPESSOA = PL.IDPESSOA ");
 
-                    Utils.Classes.READ.Pesquisar(dt, from.ToString(), pv, sb.ToString(), "PL.NOMEPESSOA, P.NOMEPESSOA", string.IsNullOrEmpty(anoLetivo) ? null : "NOT EXISTS (SELECT 1 FROM ESCMATRICULA EM WHERE EM.IDALUNO = EA.IDALUNO AND EM.ANOLETIVO = " + System.Convert.ToInt32(anoLetivo) + ")",
+                    Utils.Classes.READ.Pesquisar(dt, from.ToString(), campos, sb.ToString(), "PL.NOMEPESSOA, P.NOMEPESSOA", string.IsNullOrEmpty(anoLetivo) ? null : "NOT EXISTS (SELECT 1 FROM ESCMATRICULA EM WHERE EM.IDALUNO = EA.IDALUNO AND EM.ANOLETIVO = " + System.Convert.ToInt32(anoLetivo) + ")",
                                                  System.Configuration.ConfigurationManager.ConnectionStrings["ConnectionStringOracleProvider"].ConnectionString);
                     return dt;
                 }

@@ -132,7 +132,7 @@ namespace Escolar.WebForms.Auditoria
 
 			if (Request.QueryString["Id1"] != null)
 			{
-				Chaves[0].Value = Request.QueryString["Id1"].ToString();
+				Chaves[0].Value = Request.QueryString["Id1"];
 			}
 			else
 			{
@@ -140,7 +140,7 @@ namespace Escolar.WebForms.Auditoria
 			}
 			if (Request.QueryString["Id2"] != null)
 			{
-				Chaves[1].Value = Request.QueryString["Id2"].ToString();
+				Chaves[1].Value = Request.QueryString["Id2"];
 			}
 			else
 			{
@@ -148,7 +148,7 @@ namespace Escolar.WebForms.Auditoria
 			}
 			if (Request.QueryString["Id3"] != null)
 			{
-				Chaves[2].Value = Request.QueryString["Id3"].ToString();
+				Chaves[2].Value = Request.QueryString["Id3"];
 			}
 			else
 			{
@@ -156,7 +156,7 @@ namespace Escolar.WebForms.Auditoria
 			}
 			if (Request.QueryString["Id4"] != null)
 			{
-				Chaves[3].Value = Request.QueryString["Id4"].ToString();
+				Chaves[3].Value = Request.QueryString["Id4"];
 			}
 			else
 			{
@@ -164,7 +164,7 @@ namespace Escolar.WebForms.Auditoria
 			}
 			if (Request.QueryString["Id5"] != null)
 			{
-				Chaves[4].Value = Request.QueryString["Id5"].ToString();
+				Chaves[4].Value = Request.QueryString["Id5"];
 			}
 			else
 			{
@@ -172,7 +172,7 @@ namespace Escolar.WebForms.Auditoria
 			}
 			if (Request.QueryString["Id6"] != null)
 			{
-				Chaves[5].Value = Request.QueryString["Id6"].ToString();
+				Chaves[5].Value = Request.QueryString["Id6"];
 			}
 			else
 			{
@@ -180,7 +180,7 @@ namespace Escolar.WebForms.Auditoria
 			}
 			if (Request.QueryString["Sigla"] != null)
 			{
-				SiglaModulo = Request.QueryString["Sigla"].ToString();
+				SiglaModulo = Request.QueryString["Sigla"];
 			}
 			else
 			{
@@ -190,7 +190,7 @@ namespace Escolar.WebForms.Auditoria
 			decimal idFuncionalidade;
 			if (Request.QueryString["Func"] != null)
 			{
-				decimal.TryParse(Request.QueryString["Func"].ToString(), out idFuncionalidade);
+				decimal.TryParse(Request.QueryString["Func"], out idFuncionalidade);
 			}
 			else
 			{
@@ -226,7 +226,7 @@ namespace Escolar.WebForms.Auditoria
 
 			if (Request.QueryString["GeraPostBackVolta"] != null)
 			{
-				geraPostBackVolta = Request.QueryString["GeraPostBackVolta"].ToString();
+				geraPostBackVolta = Request.QueryString["GeraPostBackVolta"];
 			}
 			else
 			{

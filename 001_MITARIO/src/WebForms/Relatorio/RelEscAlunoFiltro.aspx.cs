@@ -166,16 +166,16 @@ namespace Escolar.WebForms.Relatorio
         {
             try
             {
-                string idLocalEsc = string.Empty, idNivel = string.Empty, idSerie = string.Empty;
-                string idModalidade = null;
+                string idLocalEsc = string.Empty, idSerie = string.Empty, idModalidade = string.Empty;
+                string idTurno = null;
                 string[] valores = keyField.Split(';');
                 idLocalEsc = valores[0];
-                idNivel = valores[1];
-                idSerie = valores[2];
-                idModalidade = valores[3];
+                idSerie = valores[1];
+                idModalidade = valores[2];
+                idTurno = valores[3];
                 ddlTurma.Items.Clear();
                 ESCTURMA classeTurma = new ESCTURMA();
-                ddlTurma.Items.AddRange(classeTurma.GetListaEscTurmaByLocalSerieModalidadeTurno(idLocalEsc, idNivel, idSerie, idModalidade));
+                ddlTurma.Items.AddRange(classeTurma.GetListaEscTurmaByLocalSerieModalidadeTurno(idLocalEsc, idSerie, idModalidade, idTurno));
             }
             catch (Exception Error)
             {
@@ -193,27 +193,27 @@ namespace Escolar.WebForms.Relatorio
                 DsRELESCALUNO.RELESCALUNODataTable dt = new DsRELESCALUNO.RELESCALUNODataTable();
                 if (ddlSituacao.SelectedValue == "1")
                 {
-                    string NivelValor;
-                    string SerieValor;
-                    string TurmaValor;
+                    string idSerie;
+                    string idModalidade;
+                    string idTurno;
                     if (!string.IsNullOrEmpty(ddlSerie.SelectedValue))
                     {
                         string[] valores = ddlSerie.SelectedValue.Split(';');
-                        NivelValor = valores[1];
-                        SerieValor = valores[2];
-                        TurmaValor = valores[3];
+                        idSerie = valores[1];
+                        idModalidade = valores[2];
+                        idTurno = valores[3];
                     }
                     else
                     {
-                        NivelValor = string.Empty;
-                        SerieValor = string.Empty;
-                        TurmaValor = string.Empty;
+                        idSerie = string.Empty;
+                        idModalidade = string.Empty;
+                        idTurno = string.Empty;
                     }
                     dt = classeAluno.GetRelEscAlunoAtivo(SessionsRep.GetSession(Page, Sessoes.IdLocalEsc_Logado).ToString(),
                                                          ddlNivelEnsino.SelectedValue, 
-                                                         NivelValor, 
-                                                         SerieValor, 
-                                                         TurmaValor, 
+                                                         idSerie, 
+                                                         idModalidade, 
+                                                         idTurno, 
                                                          ddlTurma.SelectedValue, 
                                                          txtAnoLetivo.Text, 
                                                          txtDataIni.Text == string.Empty ? DateTime.Today.AddYears(-100).ToString("dd/MM/yyyy") : txtDataIni.Text, 
@@ -225,7 +225,7 @@ namespace Escolar.WebForms.Relatorio
                 }
                 if ((dt != null) && (dt.Rows.Count > 0))
                 {
-                    string filtros = "";
+                    string titulo = "";
                     if (ddlSituacao.SelectedValue == "1")
                     {
                         dt[0].TITULO = "Relatório Demonstrativo de Alunos Ativos";
@@ -243,7 +243,7 @@ namespace Escolar.WebForms.Relatorio
 
                         Session.Add("XTRAREPORTS_CLASSE", "RELESCALUNO");
                         Session.Add("XTRAREPORTS_DT", dt);
-                        filtros = "Relatório Demonstrativo de Alunos Ativos";
+                        titulo = "Relatório Demonstrativo de Alunos Ativos";
                     }
                     else
                     {
@@ -263,10 +263,10 @@ namespace Escolar.WebForms.Relatorio
 
                         Session.Add("XTRAREPORTS_CLASSE", "RELESCALUNOINATIVO");
                         Session.Add("XTRAREPORTS_DT", dt);
-                        filtros = "Relatório Demonstrativo de Alunos Inativos";
+                        titulo = "Relatório Demonstrativo de Alunos Inativos";
                     }
                     string URL = Utilitarios.Redirecionar("/WebForms/Relatorio/VisualizaRelatorioWeb.aspx", AcoesPagina.Consulta, null);
-                    PopUpModalDX.CriarPopupModal(popUp, 580, 800, true, true, PopupVerticalAlign.WindowCenter, filtros, URL);
+                    PopUpModalDX.CriarPopupModal(popUp, 580, 800, true, true, PopupVerticalAlign.WindowCenter, titulo, URL);
                 }
                 else
                 {

@@ -102,8 +102,8 @@ namespace Escolar.WebForms.Relatorio
 
         private string getMesPorExtenso(int mes)
         {
-            string cultura = DateTimeFormatInfo.CurrentInfo.GetMonthName(mes).ToLower();
-            return char.ToUpper(cultura[0]) + cultura.Substring(1);
+            string nomeMes = DateTimeFormatInfo.CurrentInfo.GetMonthName(mes).ToLower();
+            return char.ToUpper(nomeMes[0]) + nomeMes.Substring(1);
         }
 
     }
