@@ -49,7 +49,7 @@ namespace Escolar.WebForms.PopUp
 
             script = @"
             function Retorno() { var retorno = {
-                value: '" + resposta.ToString() + @"'};
+                value: '" + resposta + @"'};
             window.parent.popUp.Hide();
             eval('window.parent." + funcao + @"(this, retorno);');
             }; 

@@ -125,9 +125,9 @@ namespace Escolar.WebForms.PopUp
             {
                 script = @"
                 function Retorno() { var retorno = {
-                    value: '" + HttpUtility.JavaScriptStringEncode(grdConsulta.GetDataRow((int)grdConsulta.FocusedRowIndex)["CODCARTAo"].ToString()) + @"',
-                    codusuario: '" + HttpUtility.JavaScriptStringEncode(grdConsulta.GetDataRow((int)grdConsulta.FocusedRowIndex)["IDINTEGRACAOUSUARIO"].ToString()) + @"',
-                    text: '" + HttpUtility.JavaScriptStringEncode(grdConsulta.GetDataRow((int)grdConsulta.FocusedRowIndex)["NOMEPESSOA"].ToString()) + @"'}; 
+                    value: '" + HttpUtility.JavaScriptStringEncode(grdConsulta.GetDataRow(grdConsulta.FocusedRowIndex)["CODCARTAo"].ToString()) + @"',
+                    codusuario: '" + HttpUtility.JavaScriptStringEncode(grdConsulta.GetDataRow(grdConsulta.FocusedRowIndex)["IDINTEGRACAOUSUARIO"].ToString()) + @"',
+                    text: '" + HttpUtility.JavaScriptStringEncode(grdConsulta.GetDataRow(grdConsulta.FocusedRowIndex)["NOMEPESSOA"].ToString()) + @"'}; 
                 window.parent.popUp.Hide();
                 eval('window.parent." + funcao + @"(this, retorno);');
                 }; 

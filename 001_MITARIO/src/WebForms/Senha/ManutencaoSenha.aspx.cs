@@ -78,8 +78,8 @@ namespace Escolar.WebForms.Senha
                 // CRIPTOGRAFA SENHA
                 string senhaCriptografada = FormsAuthentication.HashPasswordForStoringInConfigFile(txtNovaSenha.Text, "md5");
 
-                ControleAcesso.Classes.Usuario.USUARIO dsSenha = new ControleAcesso.Classes.Usuario.USUARIO();
-                dsSenha.AlteraSenhaUsuario(IdUsuarioLogado.ToString(), senhaCriptografada, 0, IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), "CA", Page.Request.UserHostName, Page.Request.Url.ToString());
+                ControleAcesso.Classes.Usuario.USUARIO usuario = new ControleAcesso.Classes.Usuario.USUARIO();
+                usuario.AlteraSenhaUsuario(IdUsuarioLogado.ToString(), senhaCriptografada, 0, IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), "CA", Page.Request.UserHostName, Page.Request.Url.ToString());
 
                 ((Cadastro)Master).Salvo = null;
 

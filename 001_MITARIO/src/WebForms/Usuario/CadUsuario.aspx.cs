@@ -288,7 +288,7 @@ namespace Escolar.WebForms.Usuario
                     usuarioLogin = u.GetUsuario(null, this.txtLogin.Text, null, null, null, null, null);
                     if (usuarioLogin.Rows.Count > 0)
                     {
-                        Utilitarios.Alerta(this.txtLogin, "Já Existe uma Usuário Cadastrado com esse Login [" + usuarioLogin[0].NOMECOMPLETO.ToString() + "]");
+                        Utilitarios.Alerta(this.txtLogin, "Já Existe uma Usuário Cadastrado com esse Login [" + usuarioLogin[0].NOMECOMPLETO + "]");
                         return;
                     }
 
@@ -324,15 +324,15 @@ namespace Escolar.WebForms.Usuario
                             return;
                         }
 
-                        usuarioDepartamento.AddUSUARIODEPARTAMENTORow(idUsuario, Decimal.Parse(deptEscolar), 1, "XX", "XX", idUsuario.ToString() + deptEscolar.ToString());
-                        usuarioPerfil.AddUSUARIOPERFILRow(idUsuario, Decimal.Parse(perfilEscolar), "XX", "XX", idUsuario.ToString() + perfilEscolar.ToString());
+                        usuarioDepartamento.AddUSUARIODEPARTAMENTORow(idUsuario, Decimal.Parse(deptEscolar), 1, "XX", "XX", idUsuario.ToString() + deptEscolar);
+                        usuarioPerfil.AddUSUARIOPERFILRow(idUsuario, Decimal.Parse(perfilEscolar), "XX", "XX", idUsuario.ToString() + perfilEscolar);
                     }
                 }
                 #endregion
 
                 DsUSUARIO.USUARIODataTable ds = new DsUSUARIO.USUARIODataTable();
-                DataRow dr2 = ds.NewRow();
-                this.idUsuario = u.SalvarUsuario(dr2, txtLogin.Text, this.IdEmpresaLogada.ToString(), this.IdUsuarioLogado.ToString(),
+                DataRow dr = ds.NewRow();
+                this.idUsuario = u.SalvarUsuario(dr, txtLogin.Text, this.IdEmpresaLogada.ToString(), this.IdUsuarioLogado.ToString(),
                    "CA", this.Page.Request.UserHostName, this.Page.Request.Url.ToString(), this.Page, this.usuarioDepartamento, this.usuarioPerfil, Utilitarios.GetAcao(), Decimal.Parse(SessionsRep.GetSession(this.Page, Sessoes.IdLocalEsc_Logado).ToString()));
 
                 if (Utilitarios.GetAcao() == AcoesPagina.Incluir)

@@ -114,7 +114,6 @@ namespace Escolar.WebForms.Usuario
             {
                 ControleAcesso.Classes.Usuario.USUARIO usuario = new ControleAcesso.Classes.Usuario.USUARIO();
                 DadosPesquisa =
-                    (ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIODataTable)
                         usuario.GetUsuarioExterno(txtDesc.Text, txtLogin.Text, null,
                             SessionsRep.GetSession(Page, Sessoes.IdLocalEsc_Logado).ToString(),
                             IdEmpresaLogada.ToString(), rbSit.SelectedValue == "2" ? null : rbSit.SelectedValue);
