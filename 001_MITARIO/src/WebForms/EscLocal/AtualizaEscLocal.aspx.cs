@@ -80,8 +80,8 @@ namespace Escolar.WebForms.EscLocal
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            string[] WRED = SessionsRep.GetSession(this.Page, Sessoes.NomeUsuario_Logado).ToString().Split(' ');
-            ((PopUpCadastro)this.Master).Titulo = (WRED.Length != 0) ? WRED[0] + ", a" : "A";
+            string[] partesNome = SessionsRep.GetSession(this.Page, Sessoes.NomeUsuario_Logado).ToString().Split(' ');
+            ((PopUpCadastro)this.Master).Titulo = (partesNome.Length != 0) ? partesNome[0] + ", a" : "A";
             ((PopUpCadastro)this.Master).Titulo += "tualize os dados cadastrais da instituição de ensino.";
 
             if (!IsPostBack)
@@ -178,11 +178,11 @@ namespace Escolar.WebForms.EscLocal
                         ddlMunicipio.SelectedValue = selection.Value;
                     }
 
-                    txtLogradouro.Text = (!drPESSOAENDERECO.IsLOGRADOURONull() ? drPESSOAENDERECO.LOGRADOURO.ToString() : string.Empty);
-                    txtNumero.Text = (!drPESSOAENDERECO.IsNUMERONull() ? drPESSOAENDERECO.NUMERO.ToString() : string.Empty);
-                    txtBairro.Text = (!drPESSOAENDERECO.IsBAIRRONull() ? drPESSOAENDERECO.BAIRRO.ToString() : string.Empty);
-                    txtComplemento.Text = (!drPESSOAENDERECO.IsCOMPLEMENTONull() ? drPESSOAENDERECO.COMPLEMENTO.ToString() : string.Empty);
-                    txtCEP.Text = (!drPESSOAENDERECO.IsCEPNull() ? drPESSOAENDERECO.CEP.ToString() : string.Empty);
+                    txtLogradouro.Text = (!drPESSOAENDERECO.IsLOGRADOURONull() ? drPESSOAENDERECO.LOGRADOURO : string.Empty);
+                    txtNumero.Text = (!drPESSOAENDERECO.IsNUMERONull() ? drPESSOAENDERECO.NUMERO : string.Empty);
+                    txtBairro.Text = (!drPESSOAENDERECO.IsBAIRRONull() ? drPESSOAENDERECO.BAIRRO : string.Empty);
+                    txtComplemento.Text = (!drPESSOAENDERECO.IsCOMPLEMENTONull() ? drPESSOAENDERECO.COMPLEMENTO : string.Empty);
+                    txtCEP.Text = (!drPESSOAENDERECO.IsCEPNull() ? drPESSOAENDERECO.CEP : string.Empty);
                 }
                 else
                 {
@@ -210,7 +210,7 @@ namespace Escolar.WebForms.EscLocal
 
                 //Obtem os Dados do Email da pessoa
                 PESSOAENDERECOELETRONICO pee = new PESSOAENDERECOELETRONICO();
-                DataTable dtPESSOAENDERECOELETRONICO = pee.getPessoaEnderecoEletronicoGenerico(idPessoa.ToString(), null, null, "2", null, "1");
+                DataTable dtPESSOAENDERECOELETRONICO = pee.getPessoaEnderecoEletronicoGenerico(idPessoa.ToString(), null, null, DomTipoEnderecoEletronico.EMAIL.GetHashCode().ToString(), null, "1");
                 if (dtPESSOAENDERECOELETRONICO.Rows.Count > 0)
                 {
                     for (int j = 0; j < dtPESSOAENDERECOELETRONICO.Rows.Count; j++)

@@ -110,7 +110,7 @@ namespace Escolar.WebForms.EscPreCadastro
                 if (!IsPostBack)
                 {
                     //carrega municipios
-                    CarregaMunicipio(Convert.ToDecimal("1"), ConfigurationManager.AppSettings["UFPadrao"].ToString());
+                    CarregaMunicipio(1, ConfigurationManager.AppSettings["UFPadrao"].ToString());
 
                     ScriptManager.GetCurrent(Page).SetFocus(txtProtocolo);
                 }
@@ -166,7 +166,7 @@ namespace Escolar.WebForms.EscPreCadastro
             try
             {
                 ESCPRECADASTRO objBLL = new ESCPRECADASTRO();
-                ListItem[] dt = objBLL.GetListaMunicipio(null, null, IdPais.ToString(), UF, (1).ToString(), null);
+                ListItem[] dt = objBLL.GetListaMunicipio(null, null, IdPais.ToString(), UF, "1", null);
 
                 this.ddlMunicipio.Items.Clear();
                 this.ddlMunicipio.Items.AddRange(dt);
@@ -216,17 +216,17 @@ namespace Escolar.WebForms.EscPreCadastro
                         dtLocal = objLocal.GetEscLocal(dadosPreCadastro[0].IDLOCAL.ToString(), null, null, null, null, null, null, null, null);
 
                         txtInstituicao.Text = dtLocal[0].NOMEFANTASIA;
-                        txtNome.Text = dadosPreCadastro[0].NOMEALUNO.ToString().ToUpper();
+                        txtNome.Text = dadosPreCadastro[0].NOMEALUNO.ToUpper();
                         rbSexo.SelectedValue = dadosPreCadastro[0].SEXO;
                         txtDataNasc.Text = dadosPreCadastro[0].DATANASCIMENTO.ToString("dd/MM/yyyy");
-                        txtNomeMae.Text = dadosPreCadastro[0].NOMEMAE.ToString().ToUpper();
+                        txtNomeMae.Text = dadosPreCadastro[0].NOMEMAE.ToUpper();
 
                         //endereco
                         ddlMunicipio.SelectedValue = dadosPreCadastro[0].IDMUNICIPIO.ToString().ToUpper();
-                        txtLogradouro.Text = dadosPreCadastro[0].LOGRADOURO.ToString().ToUpper();
-                        txtNumero.Text = dadosPreCadastro[0].NUMERO.ToString().ToUpper();
-                        txtBairro.Text = dadosPreCadastro[0].BAIRRO.ToString().ToUpper();
-                        txtCEP.Text = dadosPreCadastro[0].CEP.ToString().ToUpper();
+                        txtLogradouro.Text = dadosPreCadastro[0].LOGRADOURO.ToUpper();
+                        txtNumero.Text = dadosPreCadastro[0].NUMERO.ToUpper();
+                        txtBairro.Text = dadosPreCadastro[0].BAIRRO.ToUpper();
+                        txtCEP.Text = dadosPreCadastro[0].CEP.ToUpper();
                         txtFone1.Text = Utilitarios.FormataTelefoneConDDD(dadosPreCadastro[0].FONE1);
 
                         if (!dadosPreCadastro[0].IsRGNUMERONull())
@@ -318,7 +318,7 @@ namespace Escolar.WebForms.EscPreCadastro
 
                         if (!dadosPreCadastro[0].IsCOMPLEMENTONull())
                         {
-                            txtComplemento.Text = dadosPreCadastro[0].COMPLEMENTO.ToString().ToUpper();
+                            txtComplemento.Text = dadosPreCadastro[0].COMPLEMENTO.ToUpper();
                         }
 
                         pnlPreCadastro.Visible = true;

@@ -86,10 +86,10 @@ namespace Escolar.WebForms.EscTurma
         {
             get
             {
-                object setor = SessionsRep.GetSession(Page, Sessoes.IdLocalEsc_Logado);
-                if (setor != null)
+                object idLocalSessao = SessionsRep.GetSession(Page, Sessoes.IdLocalEsc_Logado);
+                if (idLocalSessao != null)
                 {
-                    return Convert.ToDecimal(setor);
+                    return Convert.ToDecimal(idLocalSessao);
                 }
                 else return 0;
             }
@@ -448,7 +448,7 @@ namespace Escolar.WebForms.EscTurma
                 ((Cadastro)Master).Salvo = null;
                 if (codigo != "0")
                 {
-                    Response.Redirect(Utilitarios.Redirecionar(PaginaConsulta, AcoesPagina.Consultar, "Id", codigo.ToString()));
+                    Response.Redirect(Utilitarios.Redirecionar(PaginaConsulta, AcoesPagina.Consultar, "Id", codigo));
                 }
                 else
                 {

@@ -95,7 +95,7 @@ namespace Escolar.WebForms.EscTurma
             if (String.IsNullOrEmpty(id))
             {
                 this.grdConsulta.PageIndex = 0;
-                ((ASPxGridView)this.grdConsulta).FocusedRowIndex = 0;
+                this.grdConsulta.FocusedRowIndex = 0;
             }
             else
                 Lib.GridViewDX.PosicionaLinha(this.grdConsulta, id);
@@ -123,7 +123,7 @@ namespace Escolar.WebForms.EscTurma
 
         protected void btnExcluir_Click(object sender, EventArgs e)
         {
-            if (((ASPxGridView)this.grdConsulta).FocusedRowIndex != -1)
+            if (this.grdConsulta.FocusedRowIndex != -1)
             {
                 Excluir();
             }
@@ -133,7 +133,7 @@ namespace Escolar.WebForms.EscTurma
 
         protected void btnVisualizar_Click(object sender, EventArgs e)
         {
-            if (((ASPxGridView)this.grdConsulta).FocusedRowIndex != -1)
+            if (this.grdConsulta.FocusedRowIndex != -1)
             {
                 GuardaFiltros();
                 Response.Redirect(Utilitarios.Redirecionar(PaginaCadastro, AcoesPagina.Visualizar, "Id", grdConsulta.GetDataRow(grdConsulta.FocusedRowIndex)[KeyField].ToString()));

@@ -101,7 +101,7 @@ namespace Escolar.WebForms.EscTurma
         protected void btnVoltar_Click(object sender, EventArgs e)
         {
             LimpaSessoes();
-            Response.Redirect(Utilitarios.Redirecionar(PaginaDefault, default(AcoesPagina), null));
+            Response.Redirect(Utilitarios.Redirecionar(PaginaDefault, AcoesPagina.Nenhum, null));
         }
 
         protected void ddlSerie_SelectedIndexChanged(object sender, EventArgs e)
