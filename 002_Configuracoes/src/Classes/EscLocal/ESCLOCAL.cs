@@ -122,9 +122,9 @@ namespace Configuracoes.Classes.EscLocal
         {
             try
             {
-                int tamNumeracaoAuditoria = 7;
+                int funcionalidade = (int)DominioCA.DomFuncionalidadeModuloCF.CF_ESCOLA;
                 new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo,
-                    userHostName, url, "s", cnx, tamNumeracaoAuditoria, tran);
+                    userHostName, url, "s", cnx, funcionalidade, tran);
 
                 return Utilitarios.Gravar(null, dr, acao, cnx, tran);
             }
@@ -145,10 +145,10 @@ namespace Configuracoes.Classes.EscLocal
                     try
                     {
                         cnx.Open();
-                        int tamNumeracaoAuditoria = 7;
+                        int funcionalidade = (int)DominioCA.DomFuncionalidadeModuloCF.CF_ESCOLA;
 
                         new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo,
-                            hostname, urlPagina, "s", cnx, tamNumeracaoAuditoria);
+                            hostname, urlPagina, "s", cnx, funcionalidade);
 
                         tran = cnx.BeginTransaction();
                         Utilitarios.Gravar(null, dr, AcoesPagina.EXCLUIR, cnx, tran);

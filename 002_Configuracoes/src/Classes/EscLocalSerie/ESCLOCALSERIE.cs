@@ -240,9 +240,9 @@ namespace Configuracoes.Classes.EscLocalSerie
                 {
                     conn.Open();
 
-                    int qtdParametros = 8;
+                    int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.SeriesCursosInstEnsino;
 
-                    new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", conn, qtdParametros);
+                    new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", conn, funcionalidade);
 
                     trans = conn.BeginTransaction();
 
@@ -282,9 +282,9 @@ namespace Configuracoes.Classes.EscLocalSerie
                     {
                         conn.Open();
 
-                        int qtdParametros = 8;
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.SeriesCursosInstEnsino;
 
-                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", conn, qtdParametros);
+                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", conn, funcionalidade);
 
                         trans = conn.BeginTransaction();
 

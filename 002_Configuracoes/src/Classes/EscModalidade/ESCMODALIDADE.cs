@@ -18,33 +18,33 @@ namespace Configuracoes.Classes.EscModalidade
             {
                 using (Configuracoes.Classes.EscModalidade.DsESCMODALIDADE.ESCMODALIDADEDataTable dt = new Configuracoes.Classes.EscModalidade.DsESCMODALIDADE.ESCMODALIDADEDataTable())
                 {
-                    Utils.Classes.READ.CamposPesq2 c = new Utils.Classes.READ.CamposPesq2(4);
-                    c.ListaCampos[0].NomeCampo = "M.IDMODALIDADE";
-                    c.ListaCampos[0].NomeParametro = "idModalidade";
-                    c.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.N;
-                    c.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.IGUAL;
-                    c.ListaCampos[0].ValorPesquisa = idModalidade;
+                    Utils.Classes.READ.CamposPesq2 campos = new Utils.Classes.READ.CamposPesq2(4);
+                    campos.ListaCampos[0].NomeCampo = "M.IDMODALIDADE";
+                    campos.ListaCampos[0].NomeParametro = "idModalidade";
+                    campos.ListaCampos[0].TipoCampo = Utils.Classes.READ.DomTipoCampo.N;
+                    campos.ListaCampos[0].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.IGUAL;
+                    campos.ListaCampos[0].ValorPesquisa = idModalidade;
 
-                    c.ListaCampos[1].NomeCampo = "M.DESCRICAO";
-                    c.ListaCampos[1].NomeParametro = "descricao";
-                    c.ListaCampos[1].TipoCampo = Utils.Classes.READ.DomTipoCampo.C;
-                    c.ListaCampos[1].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.INICIAL;
-                    c.ListaCampos[1].ValorPesquisa = descricao;
+                    campos.ListaCampos[1].NomeCampo = "M.DESCRICAO";
+                    campos.ListaCampos[1].NomeParametro = "descricao";
+                    campos.ListaCampos[1].TipoCampo = Utils.Classes.READ.DomTipoCampo.C;
+                    campos.ListaCampos[1].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.INICIAL;
+                    campos.ListaCampos[1].ValorPesquisa = descricao;
 
-                    c.ListaCampos[2].NomeCampo = "M.IDNIVEL";
-                    c.ListaCampos[2].NomeParametro = "idnivel";
-                    c.ListaCampos[2].TipoCampo = Utils.Classes.READ.DomTipoCampo.N;
-                    c.ListaCampos[2].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.IGUAL;
-                    c.ListaCampos[2].ValorPesquisa = idNivel;
+                    campos.ListaCampos[2].NomeCampo = "M.IDNIVEL";
+                    campos.ListaCampos[2].NomeParametro = "idnivel";
+                    campos.ListaCampos[2].TipoCampo = Utils.Classes.READ.DomTipoCampo.N;
+                    campos.ListaCampos[2].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.IGUAL;
+                    campos.ListaCampos[2].ValorPesquisa = idNivel;
 
-                    c.ListaCampos[3].NomeCampo = "M.SITUACAO";
-                    c.ListaCampos[3].NomeParametro = "situacao";
-                    c.ListaCampos[3].TipoCampo = Utils.Classes.READ.DomTipoCampo.N;
-                    c.ListaCampos[3].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.IGUAL;
-                    c.ListaCampos[3].ValorPesquisa = situacao;
+                    campos.ListaCampos[3].NomeCampo = "M.SITUACAO";
+                    campos.ListaCampos[3].NomeParametro = "situacao";
+                    campos.ListaCampos[3].TipoCampo = Utils.Classes.READ.DomTipoCampo.N;
+                    campos.ListaCampos[3].TipoPesquisa = Utils.Classes.READ.DomTipoPesq.IGUAL;
+                    campos.ListaCampos[3].ValorPesquisa = situacao;
                     Utils.Classes.READ.Pesquisar(dt, 
                         "ESCMODALIDADE M INNER JOIN ESCNIVEL N ON (M.IDNIVEL = N.IDNIVEL)",
-                        c, 
+                        campos, 
                         "M.IDMODALIDADE, M.DESCRICAO, M.IDNIVEL, N.DESCRICAO AS DESCRICAONIVEL, M.SITUACAO",
                         "M.DESCRICAO",
                         null,
@@ -85,7 +85,7 @@ namespace Configuracoes.Classes.EscModalidade
                         con.Open();
 
                         //SEGURANÇA 
-                        int operacao = 5;
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Auditoria;
                         new AUDITORIA().SetarParametrosAuditoriaOracle(
                             idEmpresaLogada,
                             idUsuarioLogado,
@@ -94,7 +94,7 @@ namespace Configuracoes.Classes.EscModalidade
                             urlPagina,
                             "s",            //--indexador da tabela para associação em clçausula foi setada como "s"
                             con,            //--conexao aberta
-                            operacao        //--work a ser efetuado
+                            funcionalidade  //--work a ser efetuado
                             );
 
                         tras = con.BeginTransaction();
@@ -149,16 +149,16 @@ namespace Configuracoes.Classes.EscModalidade
                         con.Open();
 
                         //SEGURANÇA 
-                        int operacao = 5;
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Auditoria;
                         new AUDITORIA().SetarParametrosAuditoriaOracle(
-                            idEmpresaLogada.ToString(),
-                            idUsuarioLogado.ToString(),
+                            idEmpresaLogada,
+                            idUsuarioLogado,
                             siglaModulo,
                             pagina.Request.UserHostName,
                             pagina.Request.Url.ToString(),
                             "s",            //--indexador da tabela para associação em clçausula foi setada como "s"
                             con,            //--conexao aberta
-                            operacao        //--work a ser efetuado
+                            funcionalidade  //--work a ser efetuado
                             );
 
                         tras = con.BeginTransaction();

@@ -68,8 +68,8 @@ namespace Configuracoes.Classes.EscNivel
                     {
                         objConn.Open();
 
-                        int acao = 4;
-                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", objConn, acao);
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.CADNIVELENSINO;
+                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", objConn, funcionalidade);
                         objTrans = objConn.BeginTransaction();
 
                         Utilitarios.Gravar(null, dr, AcoesPagina.Delete, objConn, objTrans);
@@ -109,9 +109,9 @@ namespace Configuracoes.Classes.EscNivel
                     {
                         objConn.Open();
 
-                        int acaoSp = 4;
-                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(),
-                                                                       "s", objConn, acaoSp);
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.CADNIVELENSINO;
+                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(),
+                                                                       "s", objConn, funcionalidade);
 
                         objTrans = objConn.BeginTransaction();
 

@@ -86,8 +86,8 @@ namespace Configuracoes.Classes.EscSerie
                     {
                         Conn.Open();
 
-                        int tableIndex = 6; //ESCSERIE
-                        new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", Conn, tableIndex);
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.SÉRIES_CURSOS; //ESCSERIE
+                        new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", Conn, funcionalidade);
 
                         Trans = Conn.BeginTransaction();
                         Utilitarios.Gravar(null, dr, AcoesPagina.Excluir, Conn, Trans);
@@ -117,8 +117,8 @@ namespace Configuracoes.Classes.EscSerie
                 {
                     Conn.Open();
 
-                    int tableIndex = 6; //ESCSERIE
-                    new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", Conn, tableIndex);
+                    int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.SÉRIES_CURSOS; //ESCSERIE
+                    new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", Conn, funcionalidade);
 
                     Trans = Conn.BeginTransaction();
 

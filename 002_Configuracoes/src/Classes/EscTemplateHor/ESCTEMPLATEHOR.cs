@@ -61,12 +61,12 @@ namespace Configuracoes.Classes.EscTemplateHor
                     {
                         conexao.Open();
 
-                        int timeOut = 9;
-                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", conexao, timeOut);
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.EscTemplateHor;
+                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", conexao, funcionalidade);
 
                         myTransaction = conexao.BeginTransaction();
 
-                        Utilitarios.Gravar((Control)null, dr, AcoesPagina.EXCLUIR, conexao, myTransaction);
+                        Utilitarios.Gravar(null, dr, AcoesPagina.EXCLUIR, conexao, myTransaction);
 
                         myTransaction.Commit();
 
@@ -102,8 +102,8 @@ namespace Configuracoes.Classes.EscTemplateHor
                     {
                         conexao.Open();
 
-                        int timeOut = 9;
-                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", conexao, timeOut);
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.EscTemplateHor;
+                        new AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", conexao, funcionalidade);
 
                         myTransaction = conexao.BeginTransaction();
 

@@ -93,11 +93,11 @@ namespace Configuracoes.Classes.EscTurma
 
             try
             {
-                int idTabela = 10;
+                int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Turma;
                 ControleAcesso.Classes.Auditoria.AUDITORIA auditoria = new ControleAcesso.Classes.Auditoria.AUDITORIA();
                 auditoria.SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(),
                     idUsuarioLogado.ToString(), siglaModulo,
-                    userHostName, url, "s", cnx, idTabela, tran);
+                    userHostName, url, "s", cnx, funcionalidade, tran);
 
                 return Utils.Classes.Utilitarios.Gravar(null,
                     dr, acao, cnx, tran);
@@ -118,9 +118,9 @@ namespace Configuracoes.Classes.EscTurma
                     try
                     {
                         cnx.Open();
-                        int idTabela = 10;
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Turma;
                         ControleAcesso.Classes.Auditoria.AUDITORIA auditoria = new ControleAcesso.Classes.Auditoria.AUDITORIA();
-                        auditoria.SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", cnx, idTabela);
+                        auditoria.SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", cnx, funcionalidade);
                         tran = cnx.BeginTransaction();
 
                         Utils.Classes.Utilitarios.Gravar(null, dr,
@@ -186,11 +186,11 @@ namespace Configuracoes.Classes.EscTurma
                               System.Data.OracleClient.OracleTransaction tran,
                               decimal idEmpresaLogada, decimal idUsuarioLogado, string siglaModulo, string userHostName, string url)
         {
-            int idTabela = 11;
+            int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.TurmaHor;
             ControleAcesso.Classes.Auditoria.AUDITORIA auditoria = new ControleAcesso.Classes.Auditoria.AUDITORIA();
             auditoria.SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(),
                 idUsuarioLogado.ToString(), siglaModulo,
-                userHostName, url, "s", cnx, idTabela, tran);
+                userHostName, url, "s", cnx, funcionalidade, tran);
 
             return Utils.Classes.Utilitarios.Gravar(null,
                 dr, acao, cnx, tran);

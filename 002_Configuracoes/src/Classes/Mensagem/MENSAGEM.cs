@@ -105,7 +105,7 @@ namespace Configuracoes.Classes.Mensagem
 		{
 			try
 			{
-				int idTela = 23;
+				int idTela = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Mensagem;
 				new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, userHostName, url, "s", cnx, idTela, tran);
 
 				//retorno da funcao é para o caso de estar inserindo o id da pk da tabela na pagina
@@ -127,7 +127,7 @@ namespace Configuracoes.Classes.Mensagem
 					try
 					{
 						cnx.Open();
-						int idTela = 23;
+						int idTela = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Mensagem;
 						new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", cnx, idTela);
 						tran = cnx.BeginTransaction();
 						Utils.Classes.Utilitarios.Gravar(null, dr, Utils.Classes.AcoesPagina.EXCLUIR, cnx, tran);
@@ -346,7 +346,7 @@ namespace Configuracoes.Classes.Mensagem
 		{
 			try
 			{
-				int idTela = 24;
+				int idTela = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.CadMensagem;
 				new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, userHostName, url, "s", cnx, idTela, tran);
 
 				foreach (DataRow dr in dt.Select("IDMENSAGEM <= 0", "", DataViewRowState.Added))
@@ -603,7 +603,7 @@ namespace Configuracoes.Classes.Mensagem
 						{
 							foreach (ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIORow drUser in dtUsuarios)
 							{
-								if (dtRetorno.FindByIDUSUARIO(Convert.ToDecimal(drUser.IDUSUARIO)) == null)
+								if (dtRetorno.FindByIDUSUARIO(drUser.IDUSUARIO) == null)
 								{
 									dtRetorno.Rows.Add(
 										drUser["IDUSUARIO"],
@@ -690,7 +690,7 @@ namespace Configuracoes.Classes.Mensagem
 						}
 					}
 
-					int idTela = 24;
+					int idTela = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.CadMensagem;
 					new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, userHostName, url, "s", cnx, idTela, tran);
 					Utils.Classes.Utilitarios.Gravar(dtDestUser, cnx, tran, true);
 				}
@@ -711,7 +711,7 @@ namespace Configuracoes.Classes.Mensagem
 					try
 					{
 						cnx.Open();
-						int idTela = 24;
+						int idTela = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.CadMensagem;
 						new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", cnx, idTela);
 						tran = cnx.BeginTransaction();
 						Utils.Classes.Utilitarios.Gravar(null, dr, acao, cnx, tran);

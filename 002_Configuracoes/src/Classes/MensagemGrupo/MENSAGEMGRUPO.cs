@@ -59,7 +59,7 @@ namespace Configuracoes.Classes.MensagemGrupo
         {
             try
             {
-                int nuRecurso = 21;
+                int nuRecurso = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.DadosGeraisCad_Read;
                 AUDITORIA auditoria = new AUDITORIA();
                 auditoria.SetarParametrosAuditoriaOracle(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, userHostName, url, "s", cnx, nuRecurso, tran);
                 return Utilitarios.Gravar(null, dr, acao, cnx, tran);
@@ -81,7 +81,7 @@ namespace Configuracoes.Classes.MensagemGrupo
                     try
                     {
                         cnx.Open();
-                        int nuRecurso = 21;
+                        int nuRecurso = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.DadosGeraisCad_Read;
                         AUDITORIA auditoria = new AUDITORIA();
                         auditoria.SetarParametrosAuditoriaOracle(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", cnx, nuRecurso);
                         tran = cnx.BeginTransaction();
@@ -247,7 +247,7 @@ namespace Configuracoes.Classes.MensagemGrupo
         {
             try
             {
-                int nuRecurso = 22;
+                int nuRecurso = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.UsuariosCad_Read;
                 AUDITORIA auditoria = new AUDITORIA();
 
                 foreach (DataRow dr in dt.Select("IDGRUPO <= 0", "", DataViewRowState.Added))

@@ -54,7 +54,7 @@ namespace Configuracoes.Classes.Municipio
                     campos.ListaCampos[5].TipoPesquisa = READ.DomTipoPesq.Contem;
                     campos.ListaCampos[5].ValorPesquisa = cep;
 
-                    READ.Pesquisar((DataTable)dtb,
+                    READ.Pesquisar(dtb,
                         "MUNICIPIO M LEFT JOIN PAIS P ON M.IDPAIS = P.IDPAIS",
                         campos,
                         "M.IDMUNICIPIO, M.NOME, M.IDPAIS, M.UF, M.SITUACAO, M.CEP, P.NOME AS NOMEPAIS",
@@ -75,7 +75,7 @@ namespace Configuracoes.Classes.Municipio
         {
             try
             {
-                return Utilitarios.MontaListaDropDown((DataTable)GetMunicipio(idMunicipio, nome, idPais, uf, situacao, cep), "IDMUNICIPIO", "NOME");
+                return Utilitarios.MontaListaDropDown(GetMunicipio(idMunicipio, nome, idPais, uf, situacao, cep), "IDMUNICIPIO", "NOME");
             }
             catch (Exception ex)
             {
@@ -92,7 +92,7 @@ namespace Configuracoes.Classes.Municipio
 
                 if (TMP_MUNICIPIO[0]["UF"] != DBNull.Value)
                 {
-                    return TMP_MUNICIPIO[0].UF.ToString();
+                    return TMP_MUNICIPIO[0].UF;
                 }
                 else
                 {
@@ -114,7 +114,7 @@ namespace Configuracoes.Classes.Municipio
 
                 if (!TMP_MUNICIPIO[0].IsCEPNull())
                 {
-                    return TMP_MUNICIPIO[0].CEP.ToString();
+                    return TMP_MUNICIPIO[0].CEP;
                 }
                 else
                 {
@@ -134,9 +134,7 @@ namespace Configuracoes.Classes.Municipio
                 DsMUNICIPIO.MUNICIPIODataTable TMP_MUNICIPIO = new DsMUNICIPIO.MUNICIPIODataTable();
                 TMP_MUNICIPIO = GetMunicipio(idMunicipio, null, null, null, null, null);
 
-                decimal idPais = TMP_MUNICIPIO[0].IDPAIS;
-
-                return idPais.ToString();
+                return TMP_MUNICIPIO[0].IDPAIS.ToString();
             }
             catch (Exception ex)
             {
@@ -156,9 +154,9 @@ namespace Configuracoes.Classes.Municipio
                     {
                         conn.Open();
 
-                        int nivelTransacao = 2;
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Municipio;
 
-                        (new AUDITORIA()).SetarParametrosAuditoria(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", conn, nivelTransacao);
+                        (new AUDITORIA()).SetarParametrosAuditoria(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", conn, funcionalidade);
 
                         tran = conn.BeginTransaction();
 
@@ -198,9 +196,9 @@ namespace Configuracoes.Classes.Municipio
                     {
                         conn.Open();
 
-                        int nivelTransacao = 2;
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Municipio;
 
-                        (new AUDITORIA()).SetarParametrosAuditoria(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", conn, nivelTransacao);
+                        (new AUDITORIA()).SetarParametrosAuditoria(idEmpresaLogada, idUsuarioLogado, siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", conn, funcionalidade);
 
                         tran = conn.BeginTransaction();
 

@@ -61,9 +61,9 @@ namespace Configuracoes.Classes.Pais
                     try
                     {
                         conn.Open();
-                        int saveUso = 1;
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Pais;
                         AUDITORIA audit = new AUDITORIA();
-                        audit.SetarParametrosAuditoria(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", conn, saveUso);
+                        audit.SetarParametrosAuditoria(idEmpresaLogada, idUsuarioLogado, siglaModulo, hostname, urlPagina, "s", conn, funcionalidade);
 
                         trans = conn.BeginTransaction();
                         Utils.Classes.Utilitarios.Gravar(null, dr, Utils.Classes.AcoesPagina.EXCLUIR, conn, trans);
@@ -96,9 +96,9 @@ namespace Configuracoes.Classes.Pais
                     try
                     {
                         conn.Open();
-                        int saveUso = 1;
+                        int funcionalidade = (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.Pais;
                         AUDITORIA audit = new AUDITORIA();
-                        audit.SetarParametrosAuditoria(idEmpresaLogada.ToString(), idUsuarioLogado.ToString(), siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", conn, saveUso);
+                        audit.SetarParametrosAuditoria(idEmpresaLogada, idUsuarioLogado, siglaModulo, pagina.Request.UserHostName, pagina.Request.Url.ToString(), "s", conn, funcionalidade);
 
                         trans = conn.BeginTransaction();
                         Utils.Classes.Utilitarios.Gravar(pagina, dr, acao, conn, trans);

@@ -83,7 +83,7 @@ namespace Configuracoes.Classes.Parametro {
                     w_ComparacaoTabelas.Append("P.IDMODULO = M.IDMODULO");
 
                     // Pesquisa
-                    Pesquisar(w_DetDsPARAMETRO, w_Tabelas.ToString(), w_CamposPesq, w_Campos.ToString(), (string)null, w_ComparacaoTabelas.ToString(),
+                    Pesquisar(w_DetDsPARAMETRO, w_Tabelas.ToString(), w_CamposPesq, w_Campos.ToString(), null, w_ComparacaoTabelas.ToString(),
                         ConfigurationManager.ConnectionStrings["ConnectionString"].ConnectionString);
 
                     return w_DetDsPARAMETRO;

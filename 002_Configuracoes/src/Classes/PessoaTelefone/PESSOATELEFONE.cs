@@ -35,9 +35,9 @@ namespace Configuracoes.Classes.PessoaTelefone
                     return dt;
                 }
             }
-            catch (Exception f)
+            catch (Exception ex)
             {
-                throw new Exception(f.Message);
+                throw new Exception(ex.Message);
             }
         }
 

@@ -88,8 +88,7 @@ namespace Configuracoes.Classes.Provider
         /// <returns>Uma lista com os providers ativos.</returns>
         public ListItem[] GetListaProviderAtivo(string idProvider, string nomeProvider)
             {
-            var t = GetProvidersAtivo(idProvider, nomeProvider, null);
-            return Utils.Classes.Utilitarios.MontaListaDropDown(t, "PRV_ID", "PRV_DESC");
+            return Utils.Classes.Utilitarios.MontaListaDropDown(GetProvidersAtivo(idProvider, nomeProvider, null), "PRV_ID", "PRV_DESC");
             }
 
         /// <summary>
