@@ -132,17 +132,17 @@ namespace Configuracoes.WebForms.Cartao
                         rbVia.SelectedValue = dadosPreCadastro[0].IsISS_IDNull() ? "1" : "2";
                         txtCodCartao.Text = dadosPreCadastro[0].IsISS_IDNull() ? "" : dadosPreCadastro[0].ISS_ID.ToString() + "." + dadosPreCadastro[0].CD_ID.ToString().PadLeft(2, '0') + "." + dadosPreCadastro[0].CRD_SNR.ToString().PadLeft(8, '0');
                         txtCodUsuario.Text = dadosPreCadastro[0].IsUSR_IDNull() ? "" : dadosPreCadastro[0].USR_ID.ToString();
-                        txtNome.Text = dadosPreCadastro[0].NOME.ToString().ToUpper();
+                        txtNome.Text = dadosPreCadastro[0].NOME.ToUpper();
                         rbSexo.SelectedValue = dadosPreCadastro[0].SEXO;
                         txtDataNasc.Text = dadosPreCadastro[0].DATANASCIMENTO.ToString("dd/MM/yyyy");
-                        txtNomeMae.Text = dadosPreCadastro[0].NOMEMAE.ToString().ToUpper();
+                        txtNomeMae.Text = dadosPreCadastro[0].NOMEMAE.ToUpper();
                         ddlMunicipio.SelectedValue = dadosPreCadastro[0].IDMUNICIPIO.ToString().ToUpper();
-                        txtLogradouro.Text = dadosPreCadastro[0].LOGRADOURO.ToString().ToUpper();
-                        txtNumero.Text = dadosPreCadastro[0].NUMERO.ToString().ToUpper();
-                        txtBairro.Text = dadosPreCadastro[0].BAIRRO.ToString().ToUpper();
-                        txtCEP.Text = dadosPreCadastro[0].CEP.ToString().ToUpper();
+                        txtLogradouro.Text = dadosPreCadastro[0].LOGRADOURO.ToUpper();
+                        txtNumero.Text = dadosPreCadastro[0].NUMERO.ToUpper();
+                        txtBairro.Text = dadosPreCadastro[0].BAIRRO.ToUpper();
+                        txtCEP.Text = dadosPreCadastro[0].CEP.ToUpper();
                         txtFone1.Text = dadosPreCadastro[0].FONE1;
-                        txtLocalRet.Text = dadosPreCadastro[0].IsLOCALRETNull() ? "" : dadosPreCadastro[0].LOCALRET.ToString().ToUpper();
+                        txtLocalRet.Text = dadosPreCadastro[0].IsLOCALRETNull() ? "" : dadosPreCadastro[0].LOCALRET.ToUpper();
 
                         if (!dadosPreCadastro[0].IsRGNUMERONull()) txtRGNumero.Text = dadosPreCadastro[0].RGNUMERO;
                         if (!dadosPreCadastro[0].IsRGORGAONull()) ddlRGOrgao.SelectedValue = dadosPreCadastro[0].RGORGAO.ToString();
@@ -151,7 +151,7 @@ namespace Configuracoes.WebForms.Cartao
                         if (!dadosPreCadastro[0].IsNOMEPAINull()) txtNomePai.Text = dadosPreCadastro[0].NOMEPAI;
                         if (!dadosPreCadastro[0].IsFONE2Null()) txtFone2.Text = dadosPreCadastro[0].FONE2;
                         if (!dadosPreCadastro[0].IsEMAILNull()) txtEmail.Text = dadosPreCadastro[0].EMAIL;
-                        if (!dadosPreCadastro[0].IsCOMPLEMENTONull()) txtComplemento.Text = dadosPreCadastro[0].COMPLEMENTO.ToString().ToUpper();
+                        if (!dadosPreCadastro[0].IsCOMPLEMENTONull()) txtComplemento.Text = dadosPreCadastro[0].COMPLEMENTO.ToUpper();
 
                         pnlPreCadastro.Visible = true;
                         btnCancelar.Enabled = true;
@@ -332,9 +332,9 @@ namespace Configuracoes.WebForms.Cartao
                                                                                           base.NomeUsuarioLogado.Length > 20 ? base.NomeUsuarioLogado.Substring(0, 20) : base.NomeUsuarioLogado,
                                                                                           connPRODATA, transPRODATA);
 
-                                    int num;
+                                    int codUsuario;
 
-                                    if (Int32.TryParse(novoCodUsuario, out num))
+                                    if (Int32.TryParse(novoCodUsuario, out codUsuario))
                                         transPRODATA.Commit();
                                     else
                                         throw new System.Exception(novoCodUsuario);

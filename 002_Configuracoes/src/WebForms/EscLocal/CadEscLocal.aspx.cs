@@ -853,17 +853,17 @@ namespace Configuracoes.WebForms.EscLocal
 			ChamaPopupHistorico(ASPxPageControl1.ActiveTabPage.Index);
 		}
 
-		private void ChamaPopupHistorico(int activePageIndex1)
+		private void ChamaPopupHistorico(int activePageIndex)
 		{
-			if (activePageIndex1 == 0)
+			if (activePageIndex == 0)
 			{
 				ChamaPopupHistorico(ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.CF_ESCOLA, "Informações Gerais");
 			}
-			else if (activePageIndex1 == 1)
+			else if (activePageIndex == 1)
 			{
 				ChamaPopupHistorico(ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.CF_ENDERECO, "Endereços");
 			}
-			else if (activePageIndex1 == 2)
+			else if (activePageIndex == 2)
 			{
 				ChamaPopupHistorico(ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.CF_TELEFONE, "Telefones");
 			}

@@ -168,12 +168,12 @@ namespace Configuracoes.WebForms.EscLocal
             {
                 ControleAcesso.Classes.Usuario.USUARIO usuario = new ControleAcesso.Classes.Usuario.USUARIO();
                 int idEmpresa = this.IdEmpresaLogada;
-                ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIODataTable usuarioOLD = usuario.GetUsuarioExternoNaoRelacionado(idEmpresa.ToString());
+                ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIODataTable dtUsuario = usuario.GetUsuarioExternoNaoRelacionado(idEmpresa.ToString());
 
                 ddlUsuario.Items.Clear();
                 ddlUsuario.Items.Add(new ListItem("", ""));
 
-                foreach (ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIORow usu in usuarioOLD)
+                foreach (ControleAcesso.Classes.Usuario.DsUSUARIO.USUARIORow usu in dtUsuario)
                 {
                     if (!usu.IsCPFNull())
                         ddlUsuario.Items.Add(new ListItem(usu.NOMECOMPLETO + " | CPF: " + usu.CPF, usu.IDUSUARIO.ToString()));

@@ -303,11 +303,11 @@ namespace Configuracoes.WebForms.EscLocalSerie
 
                 if (stbMensagem == string.Empty)
                 {
-                    Configuracoes.Classes.EscLocalSerie.ESCLOCALSERIE setores = new Configuracoes.Classes.EscLocalSerie.ESCLOCALSERIE();
+                    Configuracoes.Classes.EscLocalSerie.ESCLOCALSERIE escLocalSerie = new Configuracoes.Classes.EscLocalSerie.ESCLOCALSERIE();
 
                     txtNomeCurso.Text = txtNomeCurso.Text.ToUpper();
                     txtCodCurso.Text = txtCodCurso.Text.ToUpper();
-                    codigo = setores.Gravar(this.Page, this.IdEmpresaLogada.ToString(), this.IdUsuarioLogado.ToString(), this.SiglaModulo, Utilitarios.GetAcao());
+                    codigo = escLocalSerie.Gravar(this.Page, this.IdEmpresaLogada.ToString(), this.IdUsuarioLogado.ToString(), this.SiglaModulo, Utilitarios.GetAcao());
                 }
                 else
                 {
@@ -400,7 +400,7 @@ namespace Configuracoes.WebForms.EscLocalSerie
                     if (item == null)
                     {
                         item = new ListItem();
-                        item.Text = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).DESCRICAONIVEL.ToString();
+                        item.Text = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).DESCRICAONIVEL;
                         item.Value = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).IDNIVEL.ToString();
                         ddlNivelEnsino.Items.Add(item);
                     }
@@ -434,7 +434,7 @@ namespace Configuracoes.WebForms.EscLocalSerie
                         if (item == null)
                         {
                             item = new ListItem();
-                            item.Text = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).DESCRICAOMODALIDADE.ToString();
+                            item.Text = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).DESCRICAOMODALIDADE;
                             item.Value = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).IDMODALIDADE.ToString();
                             ddlModalidadeEnsino.Items.Add(item);
                         }
@@ -469,7 +469,7 @@ namespace Configuracoes.WebForms.EscLocalSerie
                         if (item == null)
                         {
                             item = new ListItem();
-                            item.Text = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).DESCRICAOSERIEDETALHADA.ToString();
+                            item.Text = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).DESCRICAOSERIEDETALHADA;
                             item.Value = ((Configuracoes.Classes.EscLocalSerie.DsESCLOCALSERIE.ESCLOCALSERIE_CONSULTADataTable)this.DadosPesquisa).FindByKEYFIELD(this.codigo).IDSERIE.ToString();
                             ddlSerie.Items.Add(item);
                         }

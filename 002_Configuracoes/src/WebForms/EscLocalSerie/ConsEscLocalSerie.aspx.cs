@@ -48,7 +48,7 @@ namespace Configuracoes.WebForms.EscLocalSerie
             sScript.Append("document.getElementById('" + btnGeraPostBack.ClientID + "').click();}");
             sScript.Append("</script>");
 
-            ScriptManager.RegisterClientScriptBlock((Page)this, this.GetType(), "CallBack", sScript.ToString(), false);
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "CallBack", sScript.ToString(), false);
             base.OnPreRender(e);
 
             //Caso tenha vindo de um redirecionamento de tela, posiciona na linha marcada para atualização
@@ -245,11 +245,11 @@ namespace Configuracoes.WebForms.EscLocalSerie
         {
             try
             {
-                ESCNIVEL emp = new ESCNIVEL();
+                ESCNIVEL escNivel = new ESCNIVEL();
 
                 //Recupera os níveis e seta como a origem de dados para o dropDownList
                 this.ddlNivelEnsino.Items.Clear();
-                this.ddlNivelEnsino.Items.AddRange(emp.GetListaEscNivel(null, null, null));
+                this.ddlNivelEnsino.Items.AddRange(escNivel.GetListaEscNivel(null, null, null));
             }
             catch (Exception ex)
             {
@@ -267,10 +267,10 @@ namespace Configuracoes.WebForms.EscLocalSerie
                 this.ddlModalidadeEnsino.Items.Clear();
                 if (idNivel != string.Empty)
                 {
-                    ESCMODALIDADE emp = new ESCMODALIDADE();
+                    ESCMODALIDADE escModalidade = new ESCMODALIDADE();
                     //Recupera as modalidades e seta como a origem de dados para o dropDownList
                     this.ddlModalidadeEnsino.Items.AddRange(
-                                                            emp.GetListaEscModalidade(null, null, idNivel, null)
+                                                            escModalidade.GetListaEscModalidade(null, null, idNivel, null)
                                                             );
                 }
             }

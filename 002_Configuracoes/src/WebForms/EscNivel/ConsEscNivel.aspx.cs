@@ -120,8 +120,8 @@ namespace Configuracoes.WebForms.EscNivel
         {
             try
             {
-                var ob = new ESCNIVEL();
-                DadosPesquisa = ob.GetEscNivel(txtCodigo.Text, txtDesc.Text, (rbSit.SelectedValue != "2" ? rbSit.SelectedValue : null));
+                var escNivel = new ESCNIVEL();
+                DadosPesquisa = escNivel.GetEscNivel(txtCodigo.Text, txtDesc.Text, (rbSit.SelectedValue != "2" ? rbSit.SelectedValue : null));
                 Bind();
             }
             catch (Exception ex)
@@ -155,9 +155,9 @@ namespace Configuracoes.WebForms.EscNivel
                 var drwExcluir =
                     (DsESCNIVEL.ESCNIVELRow)grdConsulta.GetDataRow(grdConsulta.FocusedRowIndex);
 
-                var ob = new ESCNIVEL();
+                var escNivel = new ESCNIVEL();
 
-                ob.Excluir(drwExcluir, IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), SiglaModulo, Page.Request.UserHostName, Page.Request.Url.ToString());
+                escNivel.Excluir(drwExcluir, IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), SiglaModulo, Page.Request.UserHostName, Page.Request.Url.ToString());
 
                 drwExcluir.Delete();
                 drwExcluir.AcceptChanges();
@@ -174,9 +174,7 @@ namespace Configuracoes.WebForms.EscNivel
         {
             try
             {
-                var vfiltros = new[] { txtCodigo.Text, txtDesc.Text, rbSit.SelectedValue };
-
-                FiltrosPesquisa = vfiltros;
+                FiltrosPesquisa = new[] { txtCodigo.Text, txtDesc.Text, rbSit.SelectedValue };
             }
             catch (Exception ex)
             {
