@@ -75,7 +75,7 @@ namespace Configuracoes.formularios {
                     this.hfDataEmissaoAtual.Value = w_PARAMETRORow.VALORPARAMETRO;
 
             } catch (Exception w_Exception) {
-                this.gvDados.JSProperties["cpPopup_Mensagem"] = "Ocorreu um erro ao pesquisar (" + w_Exception.Message.ToString() + ")";
+                this.gvDados.JSProperties["cpPopup_Mensagem"] = "Ocorreu um erro ao pesquisar (" + w_Exception.Message + ")";
             }
         }
 
@@ -115,10 +115,10 @@ namespace Configuracoes.formularios {
             if (e.Parameter == "VALIDA_ANO_VIGENTE") {
                 if (this.hfAnoVigente.Value != null) {
                     if (this.cmbVigencia.Value != null) {
-                        int w_AnoVigente2 = Convert.ToInt32(this.hfAnoVigente.Value); // 2023
+                        int w_AnoVigente = Convert.ToInt32(this.hfAnoVigente.Value); // 2023
                         int w_AnoVigenteCombo = Convert.ToInt32(this.cmbVigencia.Text); // 2023
 
-                        if (w_AnoVigente2 != w_AnoVigenteCombo) {
+                        if (w_AnoVigente != w_AnoVigenteCombo) {
                             this.gvDados.JSProperties["cpPopup_Mensagem"] = "O período selecionado não é um ano vigente para a solicitação.";
                         }
                     }

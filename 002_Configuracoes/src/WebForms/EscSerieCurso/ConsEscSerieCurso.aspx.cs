@@ -150,8 +150,8 @@ namespace Configuracoes.WebForms.EscSerieCurso
         {
             try
             {
-                var ob = new ESCSERIE();
-                DadosPesquisa = ob.GetEscSerie(txtCodigo.Text, txtDesc.Text, ddlNivelEnsino.SelectedValue, (rbSit.SelectedValue != "2" ? rbSit.SelectedValue : null));
+                var objSerie = new ESCSERIE();
+                DadosPesquisa = objSerie.GetEscSerie(txtCodigo.Text, txtDesc.Text, ddlNivelEnsino.SelectedValue, (rbSit.SelectedValue != "2" ? rbSit.SelectedValue : null));
                 Bind();
             }
             catch (Exception ex)
@@ -185,9 +185,9 @@ namespace Configuracoes.WebForms.EscSerieCurso
                 var drwExcluir =
                     (DsESCSERIE.ESCSERIERow)grdConsulta.GetDataRow(grdConsulta.FocusedRowIndex);
 
-                var ob = new ESCSERIE();
+                var objSerie = new ESCSERIE();
 
-                ob.Excluir(drwExcluir, IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), SiglaModulo, Page.Request.UserHostName, Page.Request.Url.ToString());
+                objSerie.Excluir(drwExcluir, IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), SiglaModulo, Page.Request.UserHostName, Page.Request.Url.ToString());
 
                 drwExcluir.Delete();
                 drwExcluir.AcceptChanges();
@@ -204,9 +204,7 @@ namespace Configuracoes.WebForms.EscSerieCurso
         {
             try
             {
-                var vfiltros = new[] { txtCodigo.Text, txtDesc.Text, ddlNivelEnsino.SelectedValue, rbSit.SelectedValue };
-
-                FiltrosPesquisa = vfiltros;
+                FiltrosPesquisa = new[] { txtCodigo.Text, txtDesc.Text, ddlNivelEnsino.SelectedValue, rbSit.SelectedValue };
             }
             catch (Exception ex)
             {

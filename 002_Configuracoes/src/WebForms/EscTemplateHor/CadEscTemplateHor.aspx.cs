@@ -52,7 +52,7 @@ namespace Configuracoes.WebForms.EscTemplateHor
 			if (Request.QueryString["Id"] != null)
 				Response.Redirect(Utilitarios.Redirecionar(PaginaConsulta, AcoesPagina.Consultar, "Id", Request.QueryString["Id"]));
 			else
-				Response.Redirect(Utilitarios.Redirecionar(PaginaConsulta, AcoesPagina.Consultar, (Hashtable)null));
+				Response.Redirect(Utilitarios.Redirecionar(PaginaConsulta, AcoesPagina.Consultar, null));
 		}
 
 		protected void btnHistorico_Click(object sender, EventArgs e)
@@ -150,12 +150,12 @@ namespace Configuracoes.WebForms.EscTemplateHor
 				if (codigo > 0)
 					Response.Redirect(Utilitarios.Redirecionar(PaginaConsulta, AcoesPagina.Consultar, "Id", codigo.ToString()));
 				else
-					Response.Redirect(Utilitarios.Redirecionar(PaginaConsulta, AcoesPagina.Consultar, (Hashtable)null));
+					Response.Redirect(Utilitarios.Redirecionar(PaginaConsulta, AcoesPagina.Consultar, null));
 			}
 			else
 			{
 				(Master as Configuracoes.Library.MasterPages.Cadastro).Salvo = true;
-				Response.Redirect(Utilitarios.Redirecionar(Request.Path, AcoesPagina.Incluir, (Hashtable)null));
+				Response.Redirect(Utilitarios.Redirecionar(Request.Path, AcoesPagina.Incluir, null));
 			}
 		}
 		#endregion

@@ -168,9 +168,9 @@ namespace Configuracoes.WebForms.EscTemplateHor
         {
             try
             {
-                txtCodigo.Text = (string)FiltrosPesquisa[0];
-                txtDesc.Text = (string)FiltrosPesquisa[1];
-                rbSit.SelectedValue = (string)FiltrosPesquisa[2];
+                txtCodigo.Text = FiltrosPesquisa[0];
+                txtDesc.Text = FiltrosPesquisa[1];
+                rbSit.SelectedValue = FiltrosPesquisa[2];
             }
             catch (Exception ex)
             {

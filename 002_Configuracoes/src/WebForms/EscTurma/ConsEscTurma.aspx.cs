@@ -278,7 +278,7 @@ namespace Configuracoes.WebForms.EscTurma
         {
             try
             {
-                string idLocalSerie = null, idSerieCurso = null, idNivelCurso = null, idModalidadeCurso = null,
+                string idLocalSerie = null, idSerieCurso = null, idModalidade = null, idTurno = null,
                         idLocal = HiddenIdLocal.Value, idNivel = ddlNivelEnsino.SelectedValue, idTurma = null,
                         codTurma = txtCodTurma.Text;
 
@@ -287,8 +287,8 @@ namespace Configuracoes.WebForms.EscTurma
                     string[] vRetorno = ddlSerie.SelectedValue.Split(';');
                     idLocalSerie = vRetorno[0];
                     idSerieCurso = vRetorno[1];
-                    idNivelCurso = vRetorno[2];
-                    idModalidadeCurso = vRetorno[3];
+                    idModalidade = vRetorno[2];
+                    idTurno = vRetorno[3];
                 }
                 else
                 {
@@ -296,7 +296,7 @@ namespace Configuracoes.WebForms.EscTurma
                 }
 
                 Configuracoes.Classes.EscTurma.ESCTURMA vESCTURMA = new Configuracoes.Classes.EscTurma.ESCTURMA();
-                DadosPesquisa = vESCTURMA.GetEscTurma(idTurma, idLocalSerie, txtIdIntegracaoInst.Text, idNivel, idSerieCurso, idNivelCurso, idModalidadeCurso, codTurma);
+                DadosPesquisa = vESCTURMA.GetEscTurma(idTurma, idLocalSerie, txtIdIntegracaoInst.Text, idNivel, idSerieCurso, idModalidade, idTurno, codTurma);
 
                 Bind();
             }

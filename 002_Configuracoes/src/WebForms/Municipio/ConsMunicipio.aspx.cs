@@ -116,8 +116,8 @@ namespace Configuracoes.WebForms.Municipio
             {
                 string strSit = rbSit.SelectedValue != "2" ? rbSit.SelectedValue : null;
                 
-                var x = new Configuracoes.Classes.Municipio.MUNICIPIO();                
-                DadosPesquisa = x.GetMunicipio(txtCodigo.Text, txtDesc.Text, ddlPais.SelectedValue,
+                var municipio = new Configuracoes.Classes.Municipio.MUNICIPIO();                
+                DadosPesquisa = municipio.GetMunicipio(txtCodigo.Text, txtDesc.Text, ddlPais.SelectedValue,
                                                 txtUF.Text, strSit, null);
                 Bind();                
             }
@@ -152,8 +152,8 @@ namespace Configuracoes.WebForms.Municipio
                 Configuracoes.Classes.Municipio.DsMUNICIPIO.MUNICIPIORow row =
                     (Configuracoes.Classes.Municipio.DsMUNICIPIO.MUNICIPIORow)grdConsulta.GetDataRow(grdConsulta.FocusedRowIndex);
 
-                var x = new Configuracoes.Classes.Municipio.MUNICIPIO();
-                x.Excluir(row, IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), SiglaModulo,
+                var municipio = new Configuracoes.Classes.Municipio.MUNICIPIO();
+                municipio.Excluir(row, IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), SiglaModulo,
                           Page.Request.UserHostName, Page.Request.Url.ToString());
                 row.Delete();
                 row.AcceptChanges();

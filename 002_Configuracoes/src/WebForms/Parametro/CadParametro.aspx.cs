@@ -575,23 +575,23 @@ namespace Configuracoes.WebForms.Parametro
             try
             {
 
-                using (OleDbConnection conn1 = new OleDbConnection(ConfigurationManager.ConnectionStrings["ConnectionString"].ConnectionString))
+                using (OleDbConnection conn = new OleDbConnection(ConfigurationManager.ConnectionStrings["ConnectionString"].ConnectionString))
                 {
                     OleDbTransaction trans = null;
 
                     try
                     {
-                        conn1.Open();
+                        conn.Open();
 
                         // Seta dados de login e outros para trigger de auditoria
                         ControleAcesso.Classes.Auditoria.AUDITORIA audit = new ControleAcesso.Classes.Auditoria.AUDITORIA();
 
-                        audit.SetarParametrosAuditoria(IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), SiglaModuloPadrao, Request.UserHostName, Request.Url.ToString(), "s", conn1, 3);
+                        audit.SetarParametrosAuditoria(IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(), SiglaModuloPadrao, Request.UserHostName, Request.Url.ToString(), "s", conn, 3);
 
-                        trans = conn1.BeginTransaction();
+                        trans = conn.BeginTransaction();
 
                         if (Parametros.GetChanges() != null)
-                            Utilitarios.Gravar(Parametros.GetChanges(), conn1, trans);
+                            Utilitarios.Gravar(Parametros.GetChanges(), conn, trans);
 
                         trans.Commit();
                     }
