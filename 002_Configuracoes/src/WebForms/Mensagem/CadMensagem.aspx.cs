@@ -114,12 +114,12 @@ namespace Configuracoes.WebForms.Mensagem
 
         private void CarregarModulo()
         {
-            int Sistema = 1;
+            int situacao = 1;
 
             try
             {
-                MODULO x = new MODULO();
-                ddlModulo.Items.AddRange(x.GetListaModulo(null, null, null, Sistema));
+                MODULO objMODULO = new MODULO();
+                ddlModulo.Items.AddRange(objMODULO.GetListaModulo(null, null, null, situacao));
             }
             catch (Exception ex)
             {
@@ -246,8 +246,8 @@ namespace Configuracoes.WebForms.Mensagem
                         else { row.SetRECORRENTEDIANull(); }
                         row.SITUACAO = Convert.ToInt32(rbSituacao.SelectedValue);
                         
-                        var x = new Configuracoes.Classes.Mensagem.MENSAGEM();
-                        codigo = x.Gravar(row, Utilitarios.GetAcao(), con, tr,
+                        var objMENSAGEM = new Configuracoes.Classes.Mensagem.MENSAGEM();
+                        codigo = objMENSAGEM.Gravar(row, Utilitarios.GetAcao(), con, tr,
                                             IdEmpresaLogada, IdUsuarioLogado, SiglaModulo,
                                             Page.Request.UserHostName, Page.Request.Url.ToString());
                         tr.Commit();

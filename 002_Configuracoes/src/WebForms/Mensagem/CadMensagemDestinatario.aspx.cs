@@ -285,7 +285,7 @@ namespace Configuracoes.WebForms.Mensagem
             try
             {
                 MENSAGEM objMENSAGEM = new Configuracoes.Classes.Mensagem.MENSAGEM();
-                consultaDestinatario = objMENSAGEM.GetDestinatario(ddlTipoDestinatario.SelectedValue.ToString(), txtNome.Text);
+                consultaDestinatario = objMENSAGEM.GetDestinatario(ddlTipoDestinatario.SelectedValue, txtNome.Text);
                 
                 bindConsulta();
             }
@@ -414,9 +414,9 @@ namespace Configuracoes.WebForms.Mensagem
                     foreach (string item in fieldValue)
                     {
                         /* Pega o campo chave e verifica se o registro encontrado no grid, já foi adicionado no destinatário   */
-                        if (destinatario.FindByCHAVE(item.ToString()) != null)
+                        if (destinatario.FindByCHAVE(item) != null)
                         {
-                            destinatario.FindByCHAVE(item.ToString()).Delete();
+                            destinatario.FindByCHAVE(item).Delete();
                         }
                     }
                     bindDestinatario();

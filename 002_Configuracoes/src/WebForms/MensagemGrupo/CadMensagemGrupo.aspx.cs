@@ -345,7 +345,7 @@ namespace Configuracoes.WebForms.MensagemGrupo
             try
             {
                 MENSAGEMGRUPO grupo = new MENSAGEMGRUPO();
-                consultaDestinatario = grupo.GetDestinatario(ddlTipoDestinatário.SelectedValue.ToString(), txtNome.Text);
+                consultaDestinatario = grupo.GetDestinatario(ddlTipoDestinatário.SelectedValue, txtNome.Text);
                 bindConsulta();
             }
 
@@ -389,8 +389,8 @@ namespace Configuracoes.WebForms.MensagemGrupo
                     {
                         DsMENSAGEMGRUPO.MENSAGEMGRPDESTRow drDestinatario = destinatario.NewMENSAGEMGRPDESTRow();
 
-                        drDestinatario.IDGRUPODEST = (decimal)0;
-                        drDestinatario.IDGRUPO = (decimal)0;
+                        drDestinatario.IDGRUPODEST = 0;
+                        drDestinatario.IDGRUPO = 0;
                         drDestinatario.TIPO = consulta[2].ToString();
 
                         switch (consulta[2].ToString())
@@ -406,7 +406,7 @@ namespace Configuracoes.WebForms.MensagemGrupo
                                 drDestinatario.SetIDUSUARIONull();
                                 break;
                             default:
-                                drDestinatario.IDUSUARIO = (decimal)Convert.ToInt32(consulta[3].ToString());
+                                drDestinatario.IDUSUARIO = Convert.ToInt32(consulta[3].ToString());
                                 drDestinatario.SetIDDEPARTAMENTONull();
                                 drDestinatario.SetIDLOCALNull();
                                 break;
@@ -444,9 +444,9 @@ namespace Configuracoes.WebForms.MensagemGrupo
                 {
                     foreach (String id in selecionadas)
                     {
-                        if (destinatario.FindByCHAVE(id.ToString()) != null)
+                        if (destinatario.FindByCHAVE(id) != null)
                         {
-                            destinatario.FindByCHAVE(id.ToString()).Delete();
+                            destinatario.FindByCHAVE(id).Delete();
                         }
                     }
 

@@ -196,7 +196,7 @@ namespace Configuracoes.WebForms.PopUp
 
                 if (!row.IsUFNull())
                 {
-                    item = ddlUF.Items.FindByValue(row.UF.ToString());
+                    item = ddlUF.Items.FindByValue(row.UF);
                     if (item != null)
                     {
                         ddlUF.SelectedValue = item.Value;

@@ -99,7 +99,7 @@ namespace Configuracoes.WebForms.PopUp
                     window.parent.CallBackAtualizaForm(this);
                 };
                 Retorno();";
-            ScriptManager.RegisterStartupScript((Page)this, this.GetType(), "Retorno_" + this.ClientID, scriptFechar, true);
+            ScriptManager.RegisterStartupScript(this, this.GetType(), "Retorno_" + this.ClientID, scriptFechar, true);
         }
         #endregion
 
@@ -127,7 +127,7 @@ namespace Configuracoes.WebForms.PopUp
             {
                 DsPESSOAENDERECOELETRONICO.PESSOAENDERECOELETRONICO_CONSULTARow linha = this.pessoaEnderecoEletronico.FindByIDPESSOAIDPESSOAENDERECOELETRONICO(this.idPessoa, this.idPessoaEnderecoEletronico);
 
-                txtDescricao.Text = linha.DESCRICAO.ToString();
+                txtDescricao.Text = linha.DESCRICAO;
                 rbTipo.SelectedValue = linha.TIPO.ToString();
                 rbPrincipal.SelectedValue = linha.PRINCIPAL.ToString();
                 rbSituacao.SelectedValue = linha.SITUACAO.ToString();
@@ -149,7 +149,7 @@ namespace Configuracoes.WebForms.PopUp
             {
                 try
                 {
-                    if (rbTipo.SelectedValue == "2" && //Se for e-mail
+                    if (rbTipo.SelectedValue == Dominio.DomTipoEnderecoEletronico.EMAIL.GetHashCode().ToString() && //Se for e-mail
                         !Validacoes.ValidarEmail(txtDescricao.Text))
                     {
                         Utilitarios.Alerta(this.txtDescricao, "E-mail Digitado é Inválido!");
@@ -207,7 +207,7 @@ namespace Configuracoes.WebForms.PopUp
                     window.parent.CallBackAtualizaForm(this);
                 };
                 Retorno();";
-                ScriptManager.RegisterStartupScript((Page)this, this.GetType(), "Retorno_" + this.ClientID, scriptFechar, true);
+                ScriptManager.RegisterStartupScript(this, this.GetType(), "Retorno_" + this.ClientID, scriptFechar, true);
             }
             else
             {
@@ -221,7 +221,7 @@ namespace Configuracoes.WebForms.PopUp
         {
             rbTipo.Items.Clear();
             rbTipo.Items.AddRange(Dominio.GetDominio(Dominio.Dominios.DomTipoEnderecoEletronico));
-            rbTipo.SelectedValue = "2";
+            rbTipo.SelectedValue = Dominio.DomTipoEnderecoEletronico.EMAIL.GetHashCode().ToString();
         }
         #endregion
     }

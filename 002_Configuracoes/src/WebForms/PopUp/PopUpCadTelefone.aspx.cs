@@ -109,7 +109,7 @@ namespace Configuracoes.WebForms.PopUp
                     window.parent.CallBackAtualizaForm(this);
                 };
                 Retorno();";
-            ScriptManager.RegisterStartupScript((Page)this, this.GetType(), "Retorno_" + this.ClientID, scriptFechar, true);
+            ScriptManager.RegisterStartupScript(this, this.GetType(), "Retorno_" + this.ClientID, scriptFechar, true);
         }
 
         protected void rbMascara_SelectedIndexChanged(object sender, EventArgs e)
@@ -141,7 +141,7 @@ namespace Configuracoes.WebForms.PopUp
             {
                 DsPESSOATELEFONE.PESSOATELEFONE_CONSULTARow linha = this.pessoaTelefone.FindByIDPESSOAIDPESSOATELEFONE(this.idPessoa, this.idPessoaTelefone);
 
-                txtTelefone.Text = linha.TELEFONE.ToString();
+                txtTelefone.Text = linha.TELEFONE;
                 rbTipo.SelectedValue = linha.TIPO.ToString();
                 rbSituacao.SelectedValue = linha.SITUACAO.ToString();
 
@@ -243,7 +243,7 @@ namespace Configuracoes.WebForms.PopUp
                     window.parent.CallBackAtualizaForm(this);
                 };
                 Retorno();";
-                ScriptManager.RegisterStartupScript((Page)this, this.GetType(), "Retorno_" + this.ClientID, scriptFechar, true);
+                ScriptManager.RegisterStartupScript(this, this.GetType(), "Retorno_" + this.ClientID, scriptFechar, true);
             }
             else
             {
@@ -276,7 +276,7 @@ namespace Configuracoes.WebForms.PopUp
         {
             rbTipo.Items.Clear();
             rbTipo.Items.AddRange(Dominio.GetDominio(Dominio.Dominios.DomTipoTelefone));
-            rbTipo.SelectedValue = "2";
+            rbTipo.SelectedValue = Dominio.DomTipoTelefone.COMERCIAL.GetHashCode().ToString();
         }
 
         #endregion

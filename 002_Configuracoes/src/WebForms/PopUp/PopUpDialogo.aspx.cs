@@ -51,13 +51,13 @@ namespace Configuracoes.WebForms.PopUp
 
             strScript = @"
             function Retorno() { var retorno = {
-                value: '" + resposta.ToString() + @"'};
+                value: '" + resposta + @"'};
             window.parent.popUp.Hide();
             eval('window.parent." + funcaoRetorno + @"(this, retorno);');
             }; 
             Retorno();";
             
-            ScriptManager.RegisterStartupScript((Page)this, this.GetType(), "Retorno_" + this.ClientID, strScript, true);
+            ScriptManager.RegisterStartupScript(this, this.GetType(), "Retorno_" + this.ClientID, strScript, true);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Configuracoes.WebForms.PopUp
     {
         private Configuracoes.Classes.EscLocal.DsESCLOCAL.ESCLOCALDataTable local
         {
-            get { return (Configuracoes.Classes.EscLocal.DsESCLOCAL.ESCLOCALDataTable)Utils.Classes.Utilitarios.GetSession<Configuracoes.Classes.EscLocal.DsESCLOCAL.ESCLOCALDataTable>(this, "local", false); }
+            get { return Utils.Classes.Utilitarios.GetSession<Configuracoes.Classes.EscLocal.DsESCLOCAL.ESCLOCALDataTable>(this, "local", false); }
             set { Utils.Classes.Utilitarios.AddSession<Configuracoes.Classes.EscLocal.DsESCLOCAL.ESCLOCALDataTable>(this, "local", value); }
         }
         private string funcaoRetorno
@@ -64,8 +64,8 @@ namespace Configuracoes.WebForms.PopUp
         {
             try
             {
-                Configuracoes.Classes.EscLocal.ESCLOCAL obj = new Configuracoes.Classes.EscLocal.ESCLOCAL();
-                local = obj.GetEscLocal(null, null, txtRazaoSocial.Text, txtNomeFantasia.Text, txtCNPJ.Text, null, txtCodigoInt.Text, "1", "P.NOMEPESSOA");
+                Configuracoes.Classes.EscLocal.ESCLOCAL objEscLocal = new Configuracoes.Classes.EscLocal.ESCLOCAL();
+                local = objEscLocal.GetEscLocal(null, null, txtRazaoSocial.Text, txtNomeFantasia.Text, txtCNPJ.Text, null, txtCodigoInt.Text, "1", "P.NOMEPESSOA");
                 Bind();
             }
             catch (Exception ex)

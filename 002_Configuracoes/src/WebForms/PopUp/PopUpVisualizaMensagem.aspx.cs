@@ -53,8 +53,7 @@ namespace Configuracoes.WebForms.PopUp
 
         protected void ASPxFileManager1_CustomThumbnail(object source, FileManagerThumbnailCreateEventArgs e)
         {
-            string fileExtension = e.File.Extension;
-            switch (fileExtension)
+            switch (e.File.Extension)
             {
                 case ".doc":
                 case ".docx":
@@ -100,8 +99,8 @@ namespace Configuracoes.WebForms.PopUp
         {
             try
             {
-                Configuracoes.Classes.Mensagem.MENSAGEM obj = new Configuracoes.Classes.Mensagem.MENSAGEM();
-                this.mensagemDestUsuario = obj.GetMensagem(this.idMensagem.ToString(), null, null, null, null, null, null, null);
+                Configuracoes.Classes.Mensagem.MENSAGEM objMENSAGEM = new Configuracoes.Classes.Mensagem.MENSAGEM();
+                this.mensagemDestUsuario = objMENSAGEM.GetMensagem(this.idMensagem.ToString(), null, null, null, null, null, null, null);
                 ((Library.MasterPages.PopUp)this.Master).Titulo = this.mensagemDestUsuario[0].TITULO;
                 this.heMensagem.Html = this.mensagemDestUsuario[0].MENSAGEM;
                 this.PreparaAnexo();
@@ -146,13 +145,13 @@ namespace Configuracoes.WebForms.PopUp
         {
             try
             {
-                Configuracoes.Classes.Mensagem.MENSAGEM obj = new Configuracoes.Classes.Mensagem.MENSAGEM();
-                Configuracoes.Classes.Mensagem.DsMENSAGEM.MENSAGEMDESTUSUARIORow row = obj.GetMensagemDestUsuarioFindByIDMensagemIDUsuario(this.mensagemDestUsuario[0].IDMENSAGEM, this.IdUsuarioLogado, 1);
-                obj.ConfirmarLeituraMensagem(row, Utils.Classes.AcoesPagina.ConsultaOUTROS, this.IdEmpresaLogada.ToString(), this.IdUsuarioLogado.ToString(), this.SiglaModulo.ToString(), this.Page.Request.UserHostName.ToString(), this.Page.Request.Url.ToString());
+                Configuracoes.Classes.Mensagem.MENSAGEM objMENSAGEM = new Configuracoes.Classes.Mensagem.MENSAGEM();
+                Configuracoes.Classes.Mensagem.DsMENSAGEM.MENSAGEMDESTUSUARIORow row = objMENSAGEM.GetMensagemDestUsuarioFindByIDMensagemIDUsuario(this.mensagemDestUsuario[0].IDMENSAGEM, this.IdUsuarioLogado, 1);
+                objMENSAGEM.ConfirmarLeituraMensagem(row, Utils.Classes.AcoesPagina.ConsultaOUTROS, this.IdEmpresaLogada.ToString(), this.IdUsuarioLogado.ToString(), this.SiglaModulo, this.Page.Request.UserHostName.ToString(), this.Page.Request.Url.ToString());
                 if (this.mensagemDestUsuario[0].RECORRENTE == 1)
                 {
                     row.SEQUENCIA++;
-                    obj.ConfirmarLeituraMensagem(row, Utils.Classes.AcoesPagina.INCLUIR, this.IdEmpresaLogada.ToString(), this.IdUsuarioLogado.ToString(), this.SiglaModulo.ToString(), this.Page.Request.UserHostName.ToString(), this.Page.Request.Url.ToString());
+                    objMENSAGEM.ConfirmarLeituraMensagem(row, Utils.Classes.AcoesPagina.INCLUIR, this.IdEmpresaLogada.ToString(), this.IdUsuarioLogado.ToString(), this.SiglaModulo, this.Page.Request.UserHostName.ToString(), this.Page.Request.Url.ToString());
 
                 }
                 this.mensagemUsuario.Select("IDMENSAGEM = " + this.mensagemDestUsuario[0].IDMENSAGEM.ToString())[0].Delete();
