@@ -9,8 +9,8 @@ using System.Web;
 using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using UtilsClasses = Utils.Classes.Utilitarios;
-using UtilsEnum = Utils.Classes.AcoesPagina;
+using Utilitarios = Utils.Classes.Utilitarios;
+using AcoesPagina = Utils.Classes.AcoesPagina;
 
 namespace Escolar.Login
 {
@@ -63,7 +63,7 @@ namespace Escolar.Login
                 ConfigurarCookie(Request.Cookies[LOGIN]);
             }
             //Adiciona a ação do botão enter.
-            UtilsClasses.AddEnterActionTextBox(txtSenha, btnLogar);
+            Utilitarios.AddEnterActionTextBox(txtSenha, btnLogar);
 
             //Caso o login esteja preenchido, coloca o cursos no campo senha
             if (txtUsuario.Text != String.Empty)
@@ -100,7 +100,7 @@ namespace Escolar.Login
 
         protected void RecuperarSenha_Click(object sender, ImageClickEventArgs e)
         {
-            Lib.PopUpModalDX.CriarPopupModal(popUp, 170, 600, true, true, PopupVerticalAlign.WindowCenter, "Recuperação de Senha", UtilsClasses.Redirecionar("/WebForms/Senha/RecuperacaoSenha.aspx", UtilsEnum.Consultar, null));
+            Lib.PopUpModalDX.CriarPopupModal(popUp, 170, 600, true, true, PopupVerticalAlign.WindowCenter, "Recuperação de Senha", Utilitarios.Redirecionar("/WebForms/Senha/RecuperacaoSenha.aspx", AcoesPagina.Consultar, null));
         }
         protected void btnLogar_Click(object sender, ImageClickEventArgs e)
         {
@@ -240,43 +240,43 @@ namespace Escolar.Login
                                     }
                                     else
                                     {
-                                        UtilsClasses.Alerta(txtUsuario, "O Usuário ainda não possui Permissão de acesso ao Sistema! Procure o Suporte do Sistema.");
+                                        Utilitarios.Alerta(txtUsuario, "O Usuário ainda não possui Permissão de acesso ao Sistema! Procure o Suporte do Sistema.");
                                         return 0;
                                     }
                                 }
                                 else
                                 {
-                                    UtilsClasses.Alerta(txtUsuario, "O cadastro do Usuário esta Inativo na Instituição de Ensino! Procure o Suporte do Sistema.");
+                                    Utilitarios.Alerta(txtUsuario, "O cadastro do Usuário esta Inativo na Instituição de Ensino! Procure o Suporte do Sistema.");
                                     return 0;
                                 }
                             }
                             else
                             {
-                                UtilsClasses.Alerta(txtUsuario, "O Usuário não está relacionado a uma Instituição de Ensino! Procure o Suporte do Sistema.");
+                                Utilitarios.Alerta(txtUsuario, "O Usuário não está relacionado a uma Instituição de Ensino! Procure o Suporte do Sistema.");
                                 return 0;
                             }
                         }
                         else
                         {
-                            UtilsClasses.Alerta(txtUsuario, "O usuário não está relacionado a uma Empresa! Procure o Suporte do Sistema.");
+                            Utilitarios.Alerta(txtUsuario, "O usuário não está relacionado a uma Empresa! Procure o Suporte do Sistema.");
                             return 0;
                         }
                     }
                     else
                     {
-                        UtilsClasses.Alerta(txtUsuario, "O cadastro do Usuário está Inativo!");
+                        Utilitarios.Alerta(txtUsuario, "O cadastro do Usuário está Inativo!");
                         return 0;
                     }
                 }
                 else
                 {
-                    UtilsClasses.Alerta(txtUsuario, "Senha inválida ou Usuário inexistente!");
+                    Utilitarios.Alerta(txtUsuario, "Senha inválida ou Usuário inexistente!");
                     return 0;
                 }
             }
             catch (Exception ex)
             {
-                UtilsClasses.Alerta(txtUsuario, UtilsClasses.MensagemErro(ex));
+                Utilitarios.Alerta(txtUsuario, Utilitarios.MensagemErro(ex));
                 return 0;
             }
         }
@@ -332,7 +332,7 @@ namespace Escolar.Login
             }
             catch (Exception ex)
             {
-                UtilsClasses.Alerta(this.btnLogar, UtilsClasses.MensagemErro(ex));
+                Utilitarios.Alerta(this.btnLogar, Utilitarios.MensagemErro(ex));
             }
         }
     }
