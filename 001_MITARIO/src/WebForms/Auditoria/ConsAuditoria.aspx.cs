@@ -194,7 +194,7 @@ namespace Escolar.WebForms.Auditoria
 			}
 			else
 			{
-				idFuncionalidade = default(decimal);
+				idFuncionalidade = 0;
 			}
 
 		    ListItem[] dominioFunc;

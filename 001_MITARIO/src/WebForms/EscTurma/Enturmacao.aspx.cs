@@ -277,7 +277,7 @@ namespace Escolar.WebForms.EscTurma
 
                             //Guarda o login do usuário na tabela de auditoria do Oracle.
                             new ControleAcesso.Classes.Auditoria.AUDITORIA().SetarParametrosAuditoriaOracle(IdEmpresaLogada.ToString(), IdUsuarioLogado.ToString(),
-                                SiglaModulo, Page.Request.UserHostName, Page.Request.Url.ToString(), "s", conn, 2, transaction);
+                                SiglaModulo, Page.Request.UserHostName, Page.Request.Url.ToString(), "s", conn, (int)ControleAcesso.Classes.DominioCA.DomFuncionalidadeModuloCF.FormacaoTurmaAluno, transaction);
 
                             foreach (var id in selection.Split(';'))
                             {
